@@ -18,6 +18,8 @@ namespace MIRELIX
         // Essentially, a pointer to the game itself.
         public static EVTARO_Game Game = null;
 
+        public const int FRIEND = 0;
+        public const int ENEMY = 1;
         public static int PlayerControllerCount = 2;
         public static int MouseUsingPlayer = 0;
         /// <summary>
