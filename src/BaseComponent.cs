@@ -78,7 +78,7 @@ namespace MIRELIX
 				if (Supply < transporterAmount) transporterAmount = Supply;
 				Supply -= transporterAmount;
 
-				Wagon wagon = (Wagon)World.Instance.CreateSquad((int)SquadTypes.SQUAD_WAGON, 7, Parent.Position + Cleanbox.RandomOffset2D(2f), Parent.CombatSide, Parent.Allegiance);
+				Wagon wagon = (Wagon)World.Instance.CreateSquad((int)SquadTypes.SQUAD_Wagon, 7, Parent.Position + Cleanbox.RandomOffset2D(2f), Parent.CombatSide, Parent.Allegiance);
 				wagon.Supply = transporterAmount;
 			}
 		}
@@ -207,24 +207,24 @@ namespace MIRELIX
 					// Item types without a case finish without spawning anything.
 					switch (ConstructionItemType)
 					{
-						case (int)SquadTypes.SQUAD_SOLDIER:
-							squad = World.Instance.CreateSquad((int)SquadTypes.SQUAD_SOLDIER, 0, Position, Parent.CombatSide, Parent.Allegiance);
+						case (int)SquadTypes.SQUAD_LightPusher:
+							squad = World.Instance.CreateSquad((int)SquadTypes.SQUAD_LightPusher, 0, Position, Parent.CombatSide, Parent.Allegiance);
 							break;
 
-						case (int)SquadTypes.SQUAD_SCOUNT:
-							squad = World.Instance.CreateSquad((int)SquadTypes.SQUAD_SCOUNT, 0, Position, Parent.CombatSide, Parent.Allegiance);
+						case (int)SquadTypes.SQUAD_HeavyPusher:
+							squad = World.Instance.CreateSquad((int)SquadTypes.SQUAD_HeavyPusher, 0, Position, Parent.CombatSide, Parent.Allegiance);
 							break;
 
-						case (int)SquadTypes.SQUAD_TANK:
-							squad = World.Instance.CreateSquad((int)SquadTypes.SQUAD_TANK, 1, Position, Parent.CombatSide, Parent.Allegiance);
+						case (int)SquadTypes.SQUAD_Skirmisher:
+							squad = World.Instance.CreateSquad((int)SquadTypes.SQUAD_Skirmisher, 1, Position, Parent.CombatSide, Parent.Allegiance);
 							break;
 
-						case (int)SquadTypes.SQUAD_ARTILLERY:
-							squad = World.Instance.CreateSquad((int)SquadTypes.SQUAD_ARTILLERY, 2, Position, Parent.CombatSide, Parent.Allegiance);
+						case (int)SquadTypes.SQUAD_Slammer:
+							squad = World.Instance.CreateSquad((int)SquadTypes.SQUAD_Slammer, 2, Position, Parent.CombatSide, Parent.Allegiance);
 							break;
 
-						case (int)SquadTypes.SQUAD_RESOURCE:
-							squad = World.Instance.CreateSquad((int)SquadTypes.SQUAD_RESOURCE, 5, Position + Cleanbox.RandomOffset2D(1f), Parent.CombatSide, Parent.Allegiance);
+						case (int)SquadTypes.SQUAD_Builder:
+							squad = World.Instance.CreateSquad((int)SquadTypes.SQUAD_Builder, 5, Position + Cleanbox.RandomOffset2D(1f), Parent.CombatSide, Parent.Allegiance);
 							break;
 					}
 				}

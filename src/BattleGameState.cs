@@ -143,6 +143,7 @@ namespace MIRELIX
             grui.Init();
 
             World.Instance.Init();
+            BuildMenuListing.Init();
             for (int i = 0; i < Global.PlayerControllerCount; i++)
             {
                 Global.PlayerController[i].GameInit();
@@ -368,6 +369,7 @@ namespace MIRELIX
             }
 
             World.Instance.Terminate();
+            BuildMenuListing.Terminate();
             InGamemenu.Terminate();
             DetailedDisplay.Terminate();
             MessageListing.Terminate();

@@ -109,7 +109,7 @@ namespace MIRELIX
                     {
                         // The wagon appears at the crate with the squad's side and allegiance and
                         // starts with 100 supply.
-                        Wagon newwagon = (Wagon)World.Instance.CreateSquad(UnitID.WAGON, SubUnits2.UNIT1, c.Position, s.CombatSide, s.Allegiance);
+                        Wagon newwagon = (Wagon)World.Instance.CreateSquad((int)SquadTypes.SQUAD_Wagon, (int)SquadGenres.SQUAD_Wagon, c.Position, s.CombatSide, s.Allegiance);
                         newwagon.Supply = 100;
                         // The squad's waypoints are cleared so it stops where it stands. Squads
                         // without Movement are left as they are.

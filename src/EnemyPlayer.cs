@@ -53,7 +53,7 @@ namespace MIRELIX
 			{
                 Vector3 pos = Cleanbox.RandomOffset2D(50.0f) + new Vector3(-230, 0, 150);
 
-                World.Instance.CreateSquad(Squad.SquadId.COMMAND, 0, pos, 0, 0 );
+                World.Instance.CreateSquad((int)SquadTypes.SQUAD_LightPusher, 0, pos, 0, 0 );
 			}
 		}
 
@@ -81,7 +81,7 @@ namespace MIRELIX
                             //check for enemies. If there are none, capture the base
                             if (World.Instance.CountUnits(site.Position, 35.0f, 1 - squad.CombatSide ) <= 0)
                             {
-                                site.OccupyingBase = (Base)World.Instance.CreateSquad(Squad.SquadId.GUN_128, 4, site.Position, squad.CombatSide, squad.CombatSide);
+                                site.OccupyingBase = (Base)World.Instance.CreateSquad((int)SquadTypes.SQUAD_Base, 4, site.Position, squad.CombatSide, squad.CombatSide);
                             }
                         }
                     }
@@ -138,7 +138,7 @@ namespace MIRELIX
                             char tile = World.Instance.Map.GetMapTile(dest);
                             if ((tile == 'D') || (tile == 'M'))
                                 continue;
-                            Squad newsquad = World.Instance.CreateSquad(Squad.SquadId.COMMAND, 0, dest, 0, 0);
+                            Squad newsquad = World.Instance.CreateSquad((int)SquadTypes.SQUAD_LightPusher, 0, dest, 0, 0);
                         }
                     }
                     else

@@ -159,6 +159,7 @@ namespace MIRELIX
             BaseNames = SettingsReader.Instance.LoadFromTextFile("Content/Data/BaseNames.txt");
 
             InitialiseBaseSites();
+            cratesystem.Init();
 
             enemyplayer.Init();
 
@@ -333,6 +334,7 @@ namespace MIRELIX
             UpdateSalvoListings();
 
             enemyplayer.Update();
+            cratesystem.Update();
         }
 
         public void GraphicalUpdate()
@@ -377,6 +379,7 @@ namespace MIRELIX
             StrategicBaseList.Clear();
 
             enemyplayer.Terminate();
+            cratesystem.Terminate();
             Map.Terminate();
             Tanarec.Instance.DestroyOverlay(BasesLeftToCapture);
             Tanarec.Instance.DestroyOverlay(Reinforcements);
