@@ -35,11 +35,6 @@ namespace MIRELIX
                     continue;
                 Squad ns = World.Instance.CreateSquad(0, 0, npos, World.Instance.enemyplayer.CombatSide, 1);
                 SquadList.Add(ns);
-                // SquadListByCombatSide is only indexed for sides 0 and 1.
-                if (ns.CombatSide >= 0 && ns.CombatSide <= 1)
-                {
-                    World.Instance.SquadListByCombatSide[ns.CombatSide].Add(ns);
-                }
             }
             // Boredom lasts 150 to 300 ticks; ticks happen every eleventh update.
             Boredom = (int)(Cleanbox.RandomNo() * 150 + 150);

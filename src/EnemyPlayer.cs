@@ -185,6 +185,7 @@ namespace MIRELIX
             // Armies are terminated even when the player is inactive.
             foreach ( EnemyArmy e in EnemyArmyList )
                 e.Terminate();
+            EnemyArmyList.Clear();
 
             if ( !Active )
                 return;
@@ -302,16 +303,16 @@ namespace MIRELIX
         }
 
         /// <summary>
-        /// Returns fractional tile coordinates, with world Z mapped to Y. With the map at the
-        /// origin, 1000 units wide and 101 columns, X = 500 gives 50.5.
+        /// Returns fractional tile coordinates, with world Z mapped to Y. Nodes lie every
+        /// PathfindingTileSize units from the map's corner, so 505 units from it gives 50.5.
         /// </summary>
         public Vector2 WorldToPathfinderTileCoordinates(Vector3 pos)
         {
             Vector2 ret = Vector2.Zero;
 
             MapManager mapman = World.Instance.Map;
-            ret.X = ((pos.X - mapman.ActualMapPosition.X) / mapman.ActualMapSize.X) * PathfindingMapSize.X;
-            ret.Y = ((pos.Z - mapman.ActualMapPosition.Y) / mapman.ActualMapSize.Y) * PathfindingMapSize.Y;
+            ret.X = (pos.X - mapman.ActualMapPosition.X) / PathfindingTileSize;
+            ret.Y = (pos.Z - mapman.ActualMapPosition.Y) / PathfindingTileSize;
 
             return ret;
         }
@@ -324,8 +325,8 @@ namespace MIRELIX
             Vector2 ret = Vector2.Zero;
 
             MapManager mapman = World.Instance.Map;
-            ret.X = ((pos.X - mapman.ActualMapPosition.X) / mapman.ActualMapSize.X) * PathfindingMapSize.X;
-            ret.Y = ((pos.Z - mapman.ActualMapPosition.Y) / mapman.ActualMapSize.Y) * PathfindingMapSize.Y;
+            ret.X = (pos.X - mapman.ActualMapPosition.X) / PathfindingTileSize;
+            ret.Y = (pos.Z - mapman.ActualMapPosition.Y) / PathfindingTileSize;
 
             return N[(int)ret.X, (int)ret.Y];
         }
@@ -382,12 +383,12 @@ namespace MIRELIX
                 for (int n0 = 0; n0 < newlist.Count; n0++)
                 {
                     // Searches from the far end backwards, so the longest span that can be skipped
-                    // is taken first. A false TestRay result counts as a clear segment.
-                    for (int n1 = newlist.Count - 1; n1 > n0; n1--)
+                    // is taken first. A true TestRay result counts as a clear segment.
+                    for (int n1 = newlist.Count - 1; n1 > n0 + 1; n1--)
                     {
-                        if (World.Instance.Map.TestRay(ConvertXNAVec3(newlist[n0].Position), ConvertXNAVec3(newlist[n1].Position)) == false)
+                        if (World.Instance.Map.TestRay(ConvertXNAVec3(newlist[n0].Position), ConvertXNAVec3(newlist[n1].Position)))
                         {
-                            newlist.RemoveRange(n0 + 1, n1 - n0);
+                            newlist.RemoveRange(n0 + 1, n1 - n0 - 1);
                             didsomething = true;
                             break;
                         }
