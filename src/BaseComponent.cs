@@ -223,6 +223,10 @@ namespace MIRELIX
 							squad = World.Instance.CreateSquad((int)SquadTypes.SQUAD_Slammer, 2, Position, Parent.CombatSide, Parent.Allegiance);
 							break;
 
+						case (int)SquadTypes.SQUAD_Artillery:
+							squad = World.Instance.CreateSquad((int)SquadTypes.SQUAD_Artillery, 3, Position, Parent.CombatSide, Parent.Allegiance);
+							break;
+
 						case (int)SquadTypes.SQUAD_Builder:
 							squad = World.Instance.CreateSquad((int)SquadTypes.SQUAD_Builder, 5, Position + Cleanbox.RandomOffset2D(1f), Parent.CombatSide, Parent.Allegiance);
 							break;
@@ -234,6 +238,8 @@ namespace MIRELIX
 				}
 
 				SoundManager.Instance.Play("BaseCreated");
+				// A finished order has nothing left for D0 to refund.
+				BuildCost = 0;
 			}
 		}
 
@@ -301,7 +307,9 @@ namespace MIRELIX
 				BuildTime = 0;
 
 				blueprint = UnitBlueprintListing.Instance.GetBlueprint((SquadTypes)constructionitemtype);
-				if (blueprint != null)
+				// A blueprint without a BuildTime (the Wagon, made with E) is no order and is not
+				// charged.
+				if (blueprint != null && blueprint.BuildTime > 0)
 				{
 					if (Parent.UseResource(blueprint.CostPrice))
 					{
