@@ -110,7 +110,8 @@ namespace MIRELIX
         /// <summary>
         /// Reads one packet from the start of the stream, which may run past its end, and repeats
         /// the order the way the sending code did it locally. DummyPacket, unknown kinds and
-        /// unknown GUIDs are ignored.
+        /// unknown GUIDs are ignored, and so is a fort or wagon order whose GUID names another
+        /// kind of squad here (the two games have drifted apart).
         /// </summary>
         public static void ReceivePacket(Stream packet)
         {
@@ -130,15 +131,18 @@ namespace MIRELIX
 
                 case PacketID.BaseConstructionOrder:
                     int type = reader.ReadInt32();
-                    GetConstruction(squad).Construct(type == 1 ? ConstructionTypes.CONSTRUCT_Component : ConstructionTypes.CONSTRUCT_Unit, reader.ReadInt32());
+                    if (squad is Base)
+                        GetConstruction(squad).Construct(type == 1 ? ConstructionTypes.CONSTRUCT_Component : ConstructionTypes.CONSTRUCT_Unit, reader.ReadInt32());
                     break;
 
                 case PacketID.CancelConstructBase:
-                    ((Wagon)squad).CancelConstruct();
+                    if (squad is Wagon)
+                        ((Wagon)squad).CancelConstruct();
                     break;
 
                 case PacketID.CancelConstruction:
-                    GetConstruction(squad).CancelConstruct();
+                    if (squad is Base)
+                        GetConstruction(squad).CancelConstruct();
                     break;
 
                 case PacketID.ClearWaypoints:
@@ -152,7 +156,8 @@ namespace MIRELIX
                     break;
 
                 case PacketID.ConstructBase:
-                    ((Wagon)squad).Construct(Read(reader));
+                    if (squad is Wagon)
+                        ((Wagon)squad).Construct(Read(reader));
                     break;
 
                 case PacketID.CreateWaypoint:
@@ -165,12 +170,13 @@ namespace MIRELIX
                     break;
 
                 case PacketID.CreateWagon:
-                    ((Resource)((Base)squad).GetBaseComponent(BaseComp.COMPONENT_Resource)).GenerateCaravan();
+                    if (squad is Base)
+                        ((Resource)((Base)squad).GetBaseComponent(BaseComp.COMPONENT_Resource)).GenerateCaravan();
                     break;
 
                 case PacketID.SetWagonDestination:
                     Squad fort = GetSquad(reader.ReadInt32());
-                    if (fort != null)
+                    if (fort is Base && squad is Wagon)
                         ((Wagon)squad).DestinationBase = fort;
                     break;
 

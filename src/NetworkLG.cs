@@ -82,6 +82,7 @@ namespace MIRELIX
 
 			// Success.
 			hasNetwork = false;
+			lastConnectionCount = 0;
 			return true;
 		}
 

@@ -570,10 +570,11 @@ namespace MIRELIX {
 					Console.WriteLine(MultitouchMousePos.X + " " + MultitouchMousePos.Y);
 					break;
 				}
-				// The position is stored first so handlers reading getMousePos see the touch
-				// point.
+				// The position is stored first, in MousePos too, so the press handlers, which read
+				// MousePos, act at the touch point.
 				if (!hasMultitouchMouse) {
 					hasMultitouchMouse = true;
+					MousePos = MultitouchMousePos + MultitouchOffset;
 					CurrentGameState.LButtonDown();
 				}
 			} else {
