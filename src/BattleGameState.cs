@@ -159,9 +159,10 @@ namespace MIRELIX
             // Fixed starting camera position for every battle.
             Tanarec.Instance.CameraMatrix.Position = new Vector3(203, -300, -158);
 
-            // Clears any loop trail left over from an earlier state, since the CircleSelection
-            // object outlives this state.
+            // Clears any loop trail and selection left over from an earlier state, since the
+            // CircleSelection and SquadSelection objects outlive this state.
             Tanarec.Instance.CircleSelect.CircleSelectPointList.Clear();
+            Tanarec.Instance.SquadSelect.Init();
             MessageListing.Init();
             TutorialListing.Init();
 
@@ -229,9 +230,10 @@ namespace MIRELIX
                 Tanarec.Instance.MultitouchOffset.Y += (0.001f);
             }
 
-            base.Update();
             World.Instance.Update();
             World.Instance.Map.Update();
+            // Called last, so a pending state switch ends this battle after its world update.
+            base.Update();
         }
 
         public override void GraphicsUpdate()

@@ -218,13 +218,14 @@ namespace MIRELIX
         }
 
         /// <summary>
-        /// Destroys the background and the marker; buttons are removed from the list without their
-        /// own Terminate, so their overlays are not destroyed here.
+        /// Destroys the background, the marker and the buttons' overlays.
         /// </summary>
         public void Terminate()
         {
             Command.clear();
 
+            foreach (JalvazoButton ab in ButtonList)
+                ab.Terminate();
             ButtonList.Clear();
             
             Tanarec.Instance.DestroyOverlay(selectionIndicator);

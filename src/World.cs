@@ -132,6 +132,7 @@ namespace MIRELIX
             SquadListByCombatSide[1] = new List<Squad>();
 
             VictoryTimer = 0;
+            GUIDCounter = 0;
             Victory_BasesBuilt[0] = 0;
             Victory_BasesBuilt[1] = 0;
 
@@ -300,11 +301,6 @@ namespace MIRELIX
                 }
             }
 
-            if (Tanarec.Instance.UpdateCount % 10 == 1)
-            {
-                VictoryCheck();
-            }
-
             // Dead squads and finished salvos are only queued while the lists are being iterated.
             // They are removed afterwards in UpdateSquadListings and UpdateSalvoListings, because
             // a List cannot be changed inside its own foreach.
@@ -332,6 +328,12 @@ namespace MIRELIX
             // it. UpdateSalvoListings then removes those in the same update.
             UpdateSquadListings();
             UpdateSalvoListings();
+
+            // Checked on the updated lists, so a battle's first update already counts its squads.
+            if (Tanarec.Instance.UpdateCount % 10 == 1)
+            {
+                VictoryCheck();
+            }
 
             enemyplayer.Update();
             cratesystem.Update();
@@ -361,6 +363,12 @@ namespace MIRELIX
                 S.Terminate();
             }
             SquadList.Clear();
+            // Squads made during the last update would otherwise join the next battle.
+            foreach (Squad S in ToBeAddedSquadList)
+            {
+                S.Terminate();
+            }
+            ToBeAddedSquadList.Clear();
             SquadListByCombatSide[0].Clear();
             SquadListByCombatSide[1].Clear();
 

@@ -48,8 +48,10 @@ namespace MIRELIX.Tests
 
 		public override string ReadLine()
 		{
-			if (lines.Count == 0)
-				idle.Set();
+			// Under the lock Send fills the queue in, so a queue emptied halfway is not taken for idle.
+			lock (lines)
+				if (lines.Count == 0)
+					idle.Set();
 			return lines.Take();
 		}
 
@@ -59,10 +61,13 @@ namespace MIRELIX.Tests
 		public string Send(params string[] commands)
 		{
 			idle.Reset();
-			foreach (string command in commands)
-				foreach (string line in command.Split('\n'))
-					lines.Add(line);
-			lines.Add("screen");
+			lock (lines)
+			{
+				foreach (string command in commands)
+					foreach (string line in command.Split('\n'))
+						lines.Add(line);
+				lines.Add("screen");
+			}
 			if (!idle.Wait(TimeSpan.FromMinutes(5)))
 				throw new TimeoutException("the game did not finish: " + string.Join("; ", commands));
 			lock (output)
@@ -97,7 +102,7 @@ namespace MIRELIX.Tests
 		public BattleGameState NewSkirmish()
 		{
 			if (Tanarec.Instance.CurrentGameState is BattleGameState)
-				Send("key Escape down\nwait 1\nkey Escape up\nwait 2", Click(512, 537), "wait 2");
+				Send("key Escape down\nwait 1\nkey Escape up\nwait 2", Click(512, 476), "wait 2");
 			if (Tanarec.Instance.CurrentGameState is SkirmishMenuGameState && JalvazoUIManager.Instance.ButtonList.Count == 1)
 				Send(Click(512, 670), "wait 2");
 			Send(Click(512, 378), "wait 2");
