@@ -12,6 +12,7 @@ namespace MIRELIX.Tests
 	/// The battlefield: starting a skirmish, the camera, moving and loop-selecting squads, the
 	/// detail panel, and Cleanbox's geometry under them.
 	/// </summary>
+	[Collection("Game")]
 	public class BattlefieldTests
 	{
 		static GameDriver Game { get { return GameDriver.Game; } }

@@ -8,6 +8,7 @@ namespace MIRELIX.Tests
 	/// Jobs 11 and 12 (fort economy, wagons) and the rules they rest on: Construction's pricing,
 	/// refunds and spawns, Resource's caravans and deliveries.
 	/// </summary>
+	[Collection("Game")]
 	public class EconomyTests
 	{
 		static GameDriver Game { get { return GameDriver.Game; } }

@@ -11,6 +11,7 @@ namespace MIRELIX.Tests
 	/// Jobs 1, 2, 3, 15 and 16: the main menu, its navigation, the exit, the in-game menu and the
 	/// end of a battle; then JalvazoUIManager's screens and World's victory and defeat counts.
 	/// </summary>
+	[Collection("Game")]
 	public class MenuTests
 	{
 		static GameDriver G { get { return GameDriver.Game; } }

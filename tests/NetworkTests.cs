@@ -19,6 +19,7 @@ namespace MIRELIX.Tests
 	/// Jobs 17 and 18 (multiplayer, multitouch) and the rules they rest on: NetworkHandler's packets
 	/// both ways and TuioContainer's speeds and states.
 	/// </summary>
+	[Collection("Game")]
 	public class NetworkTests
 	{
 		static GameDriver Game { get { return GameDriver.Game; } }

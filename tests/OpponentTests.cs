@@ -11,6 +11,7 @@ namespace MIRELIX.Tests
 	/// <summary>
 	/// Combat, fort capture, crates and the computer opponent with its A* routes.
 	/// </summary>
+	[Collection("Game")]
 	public class OpponentTests
 	{
 		static GameDriver G { get { return GameDriver.Game; } }
