@@ -68,6 +68,9 @@ namespace MIRELIX.Tests
 		[Fact]
 		public void StartSkirmishShowsTheBattlefield()
 		{
+			// The reinforcements countdown must not wrap round to 200 during the test: near them, they come first.
+			if (20001 - Tanarec.Instance.UpdateCount % 20001 < 1000)
+				Game.Send("wait 600");
 			Game.NewSkirmish();
 			string screen = Game.Send("wait 1");
 			Assert.DoesNotContain("UI/Menus/StartSkirmish", screen);
@@ -76,7 +79,8 @@ namespace MIRELIX.Tests
 			Assert.Contains("text \"Light Infantry\\nHeavy Infantry\\n", screen);
 			Assert.Contains("text \"50\\n75\\n", screen);
 			Assert.Contains("sprite UI/InGame/InkPotMiniMap", screen);
-			Assert.Equal(Blue.Count, Regex.Matches(screen, "sprite Squads/blue ").Count);
+			// A wagon or fort made on the last update is listed on the next, but shown already.
+			Assert.Equal(Blue.Count + World.Instance.ToBeAddedSquadList.Count(s => s.CombatSide == 0), Regex.Matches(screen, "sprite Squads/blue ").Count);
 			Assert.Equal(World.Instance.BaseSiteList.Count, Regex.Matches(screen, "sprite Squads/yellow ").Count);
 			Assert.Equal(17, Pushers.Count);
 			Assert.All(Pushers, s => Assert.True(Math.Abs(s.Position.X + 230) <= 50 && Math.Abs(s.Position.Z - 150) <= 50));

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using System.Text.RegularExpressions;
 using Microsoft.Xna.Framework;
 using Xunit;
@@ -29,13 +30,22 @@ namespace MIRELIX.Tests
 			return G.Send(Quit(), GameDriver.Click(512, 670), "mouse 100 100\nwait 2");
 		}
 
-		/// <summary>Seven blue forts on the sites farthest from the red start, with the computer idle.</summary>
+		/// <summary>
+		/// Seven blue forts, with the computer idle and its squads halted: those that blue squads took at
+		/// the start, then new ones on the free sites farthest from the red start.
+		/// </summary>
 		static List<BaseSite> SevenForts()
 		{
 			World w = World.Instance;
 			w.enemyplayer.Active = false;
-			List<BaseSite> sites = w.BaseSiteList.OrderByDescending(b => Vector3.Distance(b.Position, new Vector3(0, 0, -150))).Take(7).ToList();
-			foreach (BaseSite site in sites)
+			foreach (Squad q in w.SquadListByCombatSide[1].Where(q => q.Movement != null))
+			{
+				q.Movement.WaypointList.Clear();
+				q.Movement.Destination = q.Position;
+			}
+			List<BaseSite> sites = w.BaseSiteList.Where(b => b.OccupyingBase == null || b.OccupyingBase.CombatSide == 0).OrderBy(b => b.OccupyingBase == null)
+				.ThenByDescending(b => Vector3.Distance(b.Position, new Vector3(0, 0, -150))).Take(7).ToList();
+			foreach (BaseSite site in sites.Where(b => b.OccupyingBase == null))
 				site.OccupyingBase = (Base)w.CreateSquad((int)SquadTypes.SQUAD_Base, (int)SquadGenres.SQUAD_Base, site.Position, 0, 0);
 			return sites;
 		}
@@ -129,10 +139,10 @@ namespace MIRELIX.Tests
 			Assert.Contains("sprite UI/Menus/MainScreen", s);
 			Assert.Equal(1, Count(s, "sprite UI/Menus/StartSkirmish"));
 
-			// Enter on Start skirmish timed so that the battle's first update is a victory check.
+			// Enter on Start skirmish timed so that the battle's first update is a victory check: the
+			// clock set to a multiple of 10, which frames of one or two updates may never reach.
 			G.Send("mouse 512 378\nwait 1\nkey Enter down\nwait 1");
-			while (Tanarec.Instance.UpdateCount % 10 != 0)
-				G.Send("wait 1");
+			typeof(Tanarec).GetField("tanarecupdatecount", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(Tanarec.Instance, Tanarec.Instance.UpdateCount / 10 * 10 + 10);
 			s = G.Send("key Enter up\nwait 2");
 			Assert.NotSame(first, Tanarec.Instance.CurrentGameState);
 			Assert.DoesNotContain("sprite UI/Menus/", s);
@@ -196,7 +206,7 @@ namespace MIRELIX.Tests
 				sites[0].OccupyingBase.Life = 0;
 				string s = G.Send("wait 10");
 				Assert.Contains("The enemy has destroyed one of our forts!\\nOur countdown to victory has been thwarted.", s);
-				Assert.Contains("Forts captured: Player 6/7  Computer 0/7", s);
+				Assert.Contains("Forts captured: Player 6/7  Computer " + World.Instance.SquadListByCombatSide[1].Count(q => q is Base) + "/7", s);
 				Assert.Null(sites[0].OccupyingBase);
 				Assert.Equal(1, Global.PlayerController[0].PlayerStatistics.BasesLost);
 				World.Instance.CreateSquad((int)SquadTypes.SQUAD_Base, (int)SquadGenres.SQUAD_Base, sites[0].Position, 0, 0);

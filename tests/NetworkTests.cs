@@ -47,6 +47,16 @@ namespace MIRELIX.Tests
 		static int LabelX(string screen, string name) { return Find(screen, "text \"" + name + "\"").X; }
 
 		/// <summary>
+		/// No crates: a squad that reaches one loses its path, and makes a wagon.
+		/// </summary>
+		static void NoCrates()
+		{
+			foreach (Crate crate in World.Instance.cratesystem.CrateList)
+				crate.Terminate();
+			World.Instance.cratesystem.CrateList.Clear();
+		}
+
+		/// <summary>
 		/// A drag 60 pixels rightwards from the squad under a name label (centred 20 pixels above it).
 		/// </summary>
 		static string DragRight(string screen, string name)
@@ -141,6 +151,7 @@ namespace MIRELIX.Tests
 			Game.NewSkirmish();
 			Assert.True(Holds(3333), "another game holds UDP port 3333: rerun");
 			Tanarec.Instance.MultitouchOffset = Vector2.Zero;
+			NoCrates();
 			Squad squad = World.Instance.SquadListByCombatSide[0][0];
 			Vector2 at = Tanarec.Instance.WorldToScreen(squad.Position);
 			try
@@ -190,6 +201,7 @@ namespace MIRELIX.Tests
 			public Mirror()
 			{
 				Game.NewSkirmish();
+				NoCrates();
 				Assert.Contains("Awaiting connection", Game.Send(Key("F1")));
 				client.Connect(new IPEndPoint(IPAddress.Loopback, 4020));
 				Assert.True(Shows(() => Game.Send("wait 1"), "A player has joined the battle."));

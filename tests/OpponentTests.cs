@@ -73,10 +73,23 @@ namespace MIRELIX.Tests
 			return W.BaseSiteList.Count(b => b.OccupyingBase != null && b.OccupyingBase.CombatSide == 0);
 		}
 
+		static int RedForts() { return W.SquadListByCombatSide[1].Count(q => q is Base); }
+
+		/// <summary>
+		/// No crates: a squad that reaches one stops there, and one of either side makes a wagon.
+		/// </summary>
+		static void NoCrates()
+		{
+			foreach (Crate crate in W.cratesystem.CrateList)
+				crate.Terminate();
+			W.cratesystem.CrateList.Clear();
+		}
+
 		[Fact]
 		public void Job09_SalvosShieldsDeathsAndStatistics()
 		{
 			G.NewSkirmish();
+			NoCrates();
 			Squad blue = Blue[0], red = Armies[0].SquadList[0];
 			Vector3 p = new Vector3(-100, 0, -220);
 			Park(blue, p);
@@ -88,6 +101,7 @@ namespace MIRELIX.Tests
 			Assert.True(red.Shield.Charge > 0 && Vector3.Dot(red.Shield.ShieldOffset, blue.Position - red.Position) > 0);
 
 			int lost = Global.PlayerController[1].PlayerStatistics.UnitsLost;
+			List<Squad> reds = W.SquadListByCombatSide[1].Where(q => !(q is Base)).ToList();
 			red.Life = 30;
 			for (int i = 0; i < 150 && W.SquadList.Contains(red); i++)
 			{
@@ -101,7 +115,8 @@ namespace MIRELIX.Tests
 			Assert.DoesNotContain("text \"" + red.Name + "\"", shown);
 			Assert.DoesNotContain(red, W.SquadListByCombatSide[1]);
 			Assert.DoesNotContain(red, Armies[0].SquadList);
-			Assert.Equal(lost + 1, Global.PlayerController[1].PlayerStatistics.UnitsLost);
+			// Each red squad gone counts once.
+			Assert.Equal(lost + reds.Count(q => !W.SquadList.Contains(q)), Global.PlayerController[1].PlayerStatistics.UnitsLost);
 		}
 
 		[Fact]
@@ -153,10 +168,15 @@ namespace MIRELIX.Tests
 					Assert.True(Clear(Route(s)));
 				}
 
-			string shown = "";
-			for (int i = 0; i < 20 && !shown.Contains("The enemy has captured  1 fort."); i++)
+			// A red squad may have stood on a site at the start and taken it at once.
+			int forts = RedForts() + 1;
+			string shown = "", captured = "The enemy has captured " + (forts == 1 ? " 1 fort." : forts + " forts.");
+			for (int i = 0; i < 20 && !shown.Contains(captured); i++)
 				shown = G.Send("wait 300");
-			Assert.Contains("Computer 1/7", shown);
+			Assert.Contains(captured, shown);
+			// The counter is refreshed on updates 1 modulo 10: frames up to just after one.
+			do shown = G.Send("wait 1"); while (Tanarec.Instance.UpdateCount % 10 != 2 && Tanarec.Instance.UpdateCount % 10 != 3);
+			Assert.Contains("Computer " + RedForts() + "/7", shown);
 			Assert.Contains(W.BaseSiteList, b => b.OccupyingBase != null && b.OccupyingBase.CombatSide == 1);
 		}
 
@@ -164,6 +184,7 @@ namespace MIRELIX.Tests
 		public void Job14_ArmySentAcrossTheMapWalksAroundWaterAndMountains()
 		{
 			G.NewSkirmish();
+			NoCrates();
 			EnemyArmy army = Armies[0];
 			Armies.RemoveAll(a => a != army);
 			army.CalculatePosition();
@@ -182,8 +203,9 @@ namespace MIRELIX.Tests
 				Assert.True(Clear(Route(s)));
 			}
 			Func<bool> there = () => army.SquadList.Any(s => Vector3.Distance(s.Position, site.Position) < 10);
-			for (int i = 0; i < 40 && !there(); i++)
-				G.Send("wait 300");
+			// Looked at more often than a squad takes to walk onto the site and off again.
+			for (int i = 0; i < 120 && !there(); i++)
+				G.Send("wait 100");
 			Assert.True(there());
 			Assert.Equal(1, site.OccupyingBase.CombatSide);
 		}
@@ -196,7 +218,13 @@ namespace MIRELIX.Tests
 			foreach (EnemyArmy army in Armies)
 				army.BaseTarget = null;
 			Squad blue = Blue[0];
-			Park(blue, Armies[0].SquadList[0].Position + new Vector3(15, 0, 0));
+			// Away from any fort a red squad took at the start, which would call every army to defend it.
+			Vector3 at = Enumerable.Range(0, 8).Select(k => new Vector3(150 * (float)Math.Cos(k * 0.8f), 0, 150 * (float)Math.Sin(k * 0.8f) - 150))
+				.First(v => W.Map.GetMapTile(v) == ' ' && W.SquadListByCombatSide[1].All(q => !(q is Base) || Vector3.Distance(q.Position, v) > 120));
+			for (int i = 0; i < Armies[0].SquadList.Count; i++)
+				Park(Armies[0].SquadList[i], at + new Vector3(0, 0, 4 * i));
+			Armies[0].CalculatePosition();
+			Park(blue, at + new Vector3(15, 0, 0));
 			G.Send("wait 30");
 			Assert.Contains(Armies, a => a.PlayerEncounteredTimer > 0);
 			Assert.Contains(Armies, a => a.Assisting && a.PlayerEncounteredTimer <= 0);
@@ -239,14 +267,18 @@ namespace MIRELIX.Tests
 		public void Job14_FogOfWarHidesRedSquadsNoBlueSquadSees()
 		{
 			G.NewSkirmish();
-			Assert.DoesNotContain("sprite Squads/red", G.Send("wait 70"));
+			// No crate for a red squad to make a wagon of, which blue squads would see.
+			NoCrates();
+			// Forts are never hidden: the minimap's red symbols beyond them are squads'.
+			Func<string, int> shown = screen => screen.Split('\n').Count(l => l.StartsWith("sprite Squads/red ")) - RedForts();
+			Assert.Equal(0, shown(G.Send("wait 70")));
 			Squad red = Armies[0].SquadList[0];
 			Vector3 home = red.Position;
 			Park(red, Blue[0].Position + new Vector3(0, 0, -60));
-			Assert.Contains("sprite Squads/red", G.Send("wait 70"));
+			Assert.Equal(1, shown(G.Send("wait 70")));
 			Assert.True(red.Visible);
 			Park(red, home);
-			Assert.DoesNotContain("sprite Squads/red", G.Send("wait 70"));
+			Assert.Equal(0, shown(G.Send("wait 70")));
 			Assert.False(red.Visible);
 		}
 
