@@ -14,10 +14,13 @@ namespace MIRELIX.Tests
 		static GameDriver Game { get { return GameDriver.Game; } }
 
 		/// <summary>
-		/// A new skirmish, and its free base sites, the farthest from every squad first.
+		/// A new skirmish, and its free base sites, the farthest from every squad first. Reinforcements,
+		/// which come to every blue fort, are let come first when they are near.
 		/// </summary>
 		static BaseSite[] QuietSites()
 		{
+			if (20001 - Tanarec.Instance.UpdateCount % 20001 < 500)
+				Game.Send("wait 400");
 			Game.NewSkirmish();
 			return World.Instance.BaseSiteList.Where(s => s.OccupyingBase == null)
 				.OrderByDescending(s => World.Instance.SquadList.Min(q => Vector3.Distance(q.Position, s.Position))).ToArray();
@@ -128,7 +131,7 @@ namespace MIRELIX.Tests
 			string built = Game.Send("wait 650");
 			Assert.Equal(0, site.OccupyingBase.CombatSide);
 			Assert.DoesNotContain(builder, World.Instance.SquadList);
-			Assert.Contains("We now control " + World.Instance.SquadList.Count(q => q is Base && q.CombatSide == 0) + " forts.", built);
+			Assert.Contains("We now control " + World.Instance.SquadList.Count(q => q is Base && q.CombatSide == 0 && q.GUID <= site.OccupyingBase.GUID) + " forts.", built);
 		}
 
 		[Fact]

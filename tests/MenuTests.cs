@@ -120,12 +120,13 @@ namespace MIRELIX.Tests
 		public void EndOfBattleAndANewCleanSkirmish()
 		{
 			BattleGameState first = G.NewSkirmish();
-			// A loop around the blue squads: a selection that must not outlive the battle.
+			// A loop around the blue squads, wide enough not to start on one: a selection that must not
+			// outlive the battle.
 			List<Squad> blue = World.Instance.SquadListByCombatSide[0];
 			Vector3 c = blue.Aggregate(Vector3.Zero, (sum, q) => sum + q.Position) / blue.Count;
 			List<string> loop = new List<string>();
 			for (int i = 0; i <= 12; i++)
-				loop.Add(GameDriver.MouseAt(c + 75 * new Vector3((float)Math.Cos(i * Math.PI / 6), 0, (float)Math.Sin(i * Math.PI / 6))) + (i == 0 ? "\nwait 1\nbutton left down" : "") + "\nwait 1");
+				loop.Add(GameDriver.MouseAt(c + 90 * new Vector3((float)Math.Cos(i * Math.PI / 6), 0, (float)Math.Sin(i * Math.PI / 6))) + (i == 0 ? "\nwait 1\nbutton left down" : "") + "\nwait 1");
 			G.Send(string.Join("\n", loop), "button left up\nwait 2");
 			Assert.NotEmpty(Tanarec.Instance.SquadSelect.MultipleSelectedSquads);
 

@@ -73,7 +73,17 @@ namespace MIRELIX.Tests
 			return W.BaseSiteList.Count(b => b.OccupyingBase != null && b.OccupyingBase.CombatSide == 0);
 		}
 
-		static int RedForts() { return W.SquadListByCombatSide[1].Count(q => q is Base); }
+		static int Forts(int side) { return W.SquadListByCombatSide[side].Count(q => q is Base); }
+
+		/// <summary>
+		/// Frames up to just after an update 1 modulo 10, which refreshes the forts counter.
+		/// </summary>
+		static string Refreshed()
+		{
+			string shown;
+			do shown = G.Send("wait 1"); while (Tanarec.Instance.UpdateCount % 10 != 2 && Tanarec.Instance.UpdateCount % 10 != 3);
+			return shown;
+		}
 
 		/// <summary>
 		/// No crates: a squad that reaches one stops there, and one of either side makes a wagon.
@@ -136,7 +146,9 @@ namespace MIRELIX.Tests
 			string shown = G.Send("wait 20");
 			Assert.Equal(0, site.OccupyingBase.CombatSide);
 			Assert.Contains("We now control " + (forts == 1 ? " 1 fort." : forts + " forts."), shown);
-			Assert.Contains("Forts captured: Player " + forts + "/7", shown);
+			// A blue squad pushed onto a site at the start may take it meanwhile: the counter counts both.
+			shown = Refreshed();
+			Assert.Contains("Forts captured: Player " + Forts(0) + "/7", shown);
 		}
 
 		[Fact]
@@ -169,14 +181,13 @@ namespace MIRELIX.Tests
 				}
 
 			// A red squad may have stood on a site at the start and taken it at once.
-			int forts = RedForts() + 1;
+			int forts = Forts(1) + 1;
 			string shown = "", captured = "The enemy has captured " + (forts == 1 ? " 1 fort." : forts + " forts.");
 			for (int i = 0; i < 20 && !shown.Contains(captured); i++)
 				shown = G.Send("wait 300");
 			Assert.Contains(captured, shown);
-			// The counter is refreshed on updates 1 modulo 10: frames up to just after one.
-			do shown = G.Send("wait 1"); while (Tanarec.Instance.UpdateCount % 10 != 2 && Tanarec.Instance.UpdateCount % 10 != 3);
-			Assert.Contains("Computer " + RedForts() + "/7", shown);
+			shown = Refreshed();
+			Assert.Contains("Computer " + Forts(1) + "/7", shown);
 			Assert.Contains(W.BaseSiteList, b => b.OccupyingBase != null && b.OccupyingBase.CombatSide == 1);
 		}
 
@@ -270,7 +281,7 @@ namespace MIRELIX.Tests
 			// No crate for a red squad to make a wagon of, which blue squads would see.
 			NoCrates();
 			// Forts are never hidden: the minimap's red symbols beyond them are squads'.
-			Func<string, int> shown = screen => screen.Split('\n').Count(l => l.StartsWith("sprite Squads/red ")) - RedForts();
+			Func<string, int> shown = screen => screen.Split('\n').Count(l => l.StartsWith("sprite Squads/red ")) - Forts(1);
 			Assert.Equal(0, shown(G.Send("wait 70")));
 			Squad red = Armies[0].SquadList[0];
 			Vector3 home = red.Position;
