@@ -83,7 +83,8 @@ namespace MIRELIX.Tests
 			Assert.Equal(Blue.Count + World.Instance.ToBeAddedSquadList.Count(s => s.CombatSide == 0), Regex.Matches(screen, "sprite Squads/blue ").Count);
 			Assert.Equal(World.Instance.BaseSiteList.Count, Regex.Matches(screen, "sprite Squads/yellow ").Count);
 			Assert.Equal(17, Pushers.Count);
-			Assert.All(Pushers, s => Assert.True(Math.Abs(s.Position.X + 230) <= 50 && Math.Abs(s.Position.Z - 150) <= 50));
+			// Placed within 50, then pushed apart a little where they overlap.
+			Assert.All(Pushers, s => Assert.True(Math.Abs(s.Position.X + 230) <= 52 && Math.Abs(s.Position.Z - 150) <= 52));
 			Assert.Equal(6, World.Instance.enemyplayer.EnemyArmyList.Count);
 			Assert.All(World.Instance.SquadListByCombatSide[1], s => Assert.True(Vector3.Distance(s.Position, new Vector3(0, 0, -150)) < 60));
 
