@@ -125,6 +125,8 @@ namespace MIRELIX
 						return true;
 					}
 				}
+				// No server answered: close this client, so a retry does not leave its socket open.
+				netclient.Shutdown("SessionJoin");
 			}
 			catch (Exception e)
 			{

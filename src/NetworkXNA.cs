@@ -80,10 +80,13 @@ namespace MIRELIX
 			if (networkSession == null)
 				return false;
 
-			// Update runs once after EndGame, before the reference is dropped.
-			networkSession.EndGame();
+			// Only the host of a game in play can end it. Update runs once after that, then the
+			// session is disposed and the reference dropped.
+			if (networkSession.IsHost && networkSession.SessionState == NetworkSessionState.Playing)
+				networkSession.EndGame();
 			networkSession.Update();
 
+			networkSession.Dispose();
 			networkSession = null;
 
 			return true;
@@ -109,14 +112,31 @@ namespace MIRELIX
 			if (availableSessions.Count > 0)
 			{
 				NetworkSession session;
-				session = NetworkSession.Join(availableSessions[0]);
+				try
+				{
+					session = NetworkSession.Join(availableSessions[0]);
+				}
+				catch (Exception ex)
+				{
+					Console.Error.WriteLine("Unable to join the game session");
+					Console.Error.WriteLine(ex);
+					return false;
+				}
+				finally
+				{
+					availableSessions.Dispose();
+				}
 				networkSession = session;
+
+				networkSession.GamerJoined += new EventHandler<GamerJoinedEventArgs>(PlayerConnected);
+				networkSession.GamerLeft   += new EventHandler<GamerLeftEventArgs>(PlayerDisconnected);
 				
 				Console.Error.WriteLine("Game session found and joined.");
 				return true;
 			}
 			else
 			{
+				availableSessions.Dispose();
 				Console.Error.WriteLine("No game session found");
 			}
 

@@ -9,7 +9,7 @@ using Microsoft.Xna.Framework.GamerServices;
 
 namespace Microsoft.Xna.Framework.Net
 {
-	public sealed class NetworkSession
+	public sealed class NetworkSession : IDisposable
 	{
 		NetworkSession() { LocalGamers = new ReadOnlyCollection<LocalNetworkGamer>(new LocalNetworkGamer[0]); }
 
@@ -29,19 +29,25 @@ namespace Microsoft.Xna.Framework.Net
 		public ReadOnlyCollection<LocalNetworkGamer> LocalGamers { get; private set; }
 		public event EventHandler<GamerJoinedEventArgs> GamerJoined { add { } remove { } }
 		public event EventHandler<GamerLeftEventArgs> GamerLeft { add { } remove { } }
+		public bool IsHost { get; private set; }
+		public NetworkSessionState SessionState { get; private set; }
 		public void EndGame() { }
 		public void Update() { }
+		public void Dispose() { }
 	}
 
 	public enum NetworkSessionType { Local, SystemLink, PlayerMatch, Ranked }
+
+	public enum NetworkSessionState { Lobby, Playing, Ended }
 
 	public class NetworkSessionProperties { }
 
 	public sealed class AvailableNetworkSession { AvailableNetworkSession() { } }
 
-	public sealed class AvailableNetworkSessionCollection : ReadOnlyCollection<AvailableNetworkSession>
+	public sealed class AvailableNetworkSessionCollection : ReadOnlyCollection<AvailableNetworkSession>, IDisposable
 	{
 		AvailableNetworkSessionCollection() : base(new List<AvailableNetworkSession>()) { }
+		public void Dispose() { }
 	}
 
 	public class NetworkGamer
