@@ -132,17 +132,14 @@ namespace MIRELIX
 
         public void UpdatePoints()
         {
-            // Four copies of the last point are appended to the queue itself, so the path reaches
-            // its end point; each call appends four more that stay queued.
+            // Four copies of the last point are appended to a copy of the queue, so the path
+            // reaches its end point; the queue itself keeps only the points that were added.
             Vector3[] tempwayPoints = wayPoints.ToArray();
 
             if (tempwayPoints.Length > 1)
             {
-                wayPoints.Enqueue(tempwayPoints[tempwayPoints.Length - 1]);
-                wayPoints.Enqueue(tempwayPoints[tempwayPoints.Length - 1]);
-                wayPoints.Enqueue(tempwayPoints[tempwayPoints.Length - 1]);
-                wayPoints.Enqueue(tempwayPoints[tempwayPoints.Length - 1]);
-                tempwayPoints = wayPoints.ToArray();
+                Vector3 last = tempwayPoints[tempwayPoints.Length - 1];
+                tempwayPoints = tempwayPoints.Concat(new Vector3[] { last, last, last, last }).ToArray();
             }
 
             BSPwayPoints.Clear();

@@ -70,7 +70,8 @@ namespace MIRELIX
 		public GraphicsQuad(string quadname, float width, float height, int renderqueue)
 		{
 			quad = Quad.Create(quadname, width, height, renderqueue);
-			
+			this.width = width;
+			this.height = height;
 		}
 
 		public void SetUV(Vector4 rect)
@@ -112,7 +113,7 @@ namespace MIRELIX
 			Vector3 left = Vector3.Cross(direction, Vector3.Up);
 			left.Normalize();
 
-			Vector3 upVector = Vector3.Cross(direction, left);
+			Vector3 upVector = Vector3.Cross(left, direction);
 			upVector.Normalize();
 
 			quad.World.Forward = direction;

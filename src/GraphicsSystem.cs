@@ -75,8 +75,11 @@ namespace MIRELIX
 		
 		public void CreateDepthStencilBuffer( string name, int width, int height, DepthFormat depthFormat, MultiSampleType multiSampleType, int multiSampleQuality )
 		{
-			// The named render target must already exist. Any depth buffer it held is replaced.
+			// The named render target must already exist. Any depth buffer it held is disposed and
+			// replaced.
 			Trace.Assert( renderTargetStates_.ContainsKey( name ) );
+			if( renderTargetStates_[name].DepthStencilBuffer != null )
+				renderTargetStates_[name].DepthStencilBuffer.Dispose();
 			DepthStencilBuffer depthStencilBuffer = new DepthStencilBuffer( graphics_, width, height, depthFormat, multiSampleType, multiSampleQuality );
 			renderTargetStates_[name].DepthStencilBuffer = depthStencilBuffer;
 		}
@@ -148,7 +151,7 @@ namespace MIRELIX
 			{
 				if( go.Visible )
 				{
-					currentRenderable = go;
+					currentRenderable = go.GetRenderable();
 					break;
 				}
 			}
@@ -186,8 +189,8 @@ namespace MIRELIX
 		public void DrawTexture( Texture2D texture, Effect effect )
 		{
 			// No blending, so the texture overwrites the target. Device state is not restored
-			// afterwards.
-			spriteBatch_.Begin( SpriteBlendMode.None, SpriteSortMode.Deferred, SaveStateMode.None );
+			// afterwards. Immediate mode draws the sprite at once, inside the effect's pass.
+			spriteBatch_.Begin( SpriteBlendMode.None, SpriteSortMode.Immediate, SaveStateMode.None );
 			
 			if( effect != null )
 			{

@@ -20,8 +20,8 @@ namespace MIRELIX
 
         private string currentScreenName = "";
         /// <summary>
-        /// History of loaded screen files; Back/B pops it to return, and that reload pushes the
-        /// current name again.
+        /// History of loaded screen files; Back/B pops it to return, and that reload pushes
+        /// nothing, so repeated Backs walk further back.
         /// </summary>
         private Stack<string> previousScreenName = new Stack<string>();
         private OverlayElement CurrentScreen = null;
@@ -63,7 +63,7 @@ namespace MIRELIX
             {
                 string line;
                 List<JalvazoButton> temp = new List<JalvazoButton>();
-                System.IO.StreamReader file = new System.IO.StreamReader("Content/" + filename);
+                using System.IO.StreamReader file = new System.IO.StreamReader("Content/" + filename);
                 string skinname = file.ReadLine();
                 if (CurrentScreen != null)
                     Tanarec.Instance.DestroyOverlay(CurrentScreen);
@@ -75,9 +75,11 @@ namespace MIRELIX
                         continue;
 
                     // A single space separates fields, so double spaces yield empty fields and
-                    // break the parse; fewer than six fields throws and aborts the rest of the
-                    // load.
+                    // break the parse; blank or short lines of fewer than six fields are skipped.
                     string[] elements = line.Split(' ');
+                    if (elements.Length < 6)
+                        continue;
+
                     JalvazoButton temp_button = new JalvazoButton();
                     temp_button.ButtonName = elements[0];
                     temp_button.left = float.Parse(elements[1], ci);
@@ -124,7 +126,7 @@ namespace MIRELIX
                 selectedButton = null;
 
                 // The empty name marks the first screen ever loaded, which has nothing to go back
-                // to.
+                // to, and a screen returned to with Back, which is already in the history.
                 if (currentScreenName != "")
                 {
                     previousScreenName.Push(currentScreenName);
@@ -252,8 +254,8 @@ namespace MIRELIX
         public void KeyReleased(Keys key)
         {
             // Next button with wraparound. IndexOf returns -1 when nothing is selected, so the
-            // first press picks index 0; an empty list throws.
-            if (key == Keys.Right || key == Keys.Down)
+            // first press picks index 0; with no buttons there is nothing to select.
+            if ((key == Keys.Right || key == Keys.Down) && ButtonList.Count > 0)
             {
                 int nextIndex = ButtonList.IndexOf(selectedButton) + 1;
                 while (nextIndex > ButtonList.Count - 1)
@@ -262,7 +264,7 @@ namespace MIRELIX
                 return;
             }
 
-            if (key == Keys.Left || key == Keys.Up)
+            if ((key == Keys.Left || key == Keys.Up) && ButtonList.Count > 0)
             {
                 // Previous button with wraparound; with nothing selected -1-1 = -2 wraps to the
                 // second-last button, e.g. Count 5 gives index 3.
@@ -287,6 +289,7 @@ namespace MIRELIX
             {
                 if (previousScreenName.Count > 0)
                 {
+                    currentScreenName = "";
                     Load(previousScreenName.Pop());
                 }
                 return;
@@ -296,7 +299,7 @@ namespace MIRELIX
         public void ButtonReleased(Buttons button)
         {
             // Same navigation as KeyReleased, mapped to the D-pad, A and B.
-            if (button == Buttons.DPadRight || button == Buttons.DPadDown)
+            if ((button == Buttons.DPadRight || button == Buttons.DPadDown) && ButtonList.Count > 0)
             {
                 int nextIndex = ButtonList.IndexOf(selectedButton) + 1;
                 while (nextIndex > ButtonList.Count - 1)
@@ -305,7 +308,7 @@ namespace MIRELIX
                 return;
             }
 
-            if (button == Buttons.DPadLeft || button == Buttons.DPadUp)
+            if ((button == Buttons.DPadLeft || button == Buttons.DPadUp) && ButtonList.Count > 0)
             {
                 int nextIndex = ButtonList.IndexOf(selectedButton) - 1;
                 while (nextIndex < 0)
@@ -328,6 +331,7 @@ namespace MIRELIX
             {
                 if (previousScreenName.Count > 0)
                 {
+                    currentScreenName = "";
                     Load(previousScreenName.Pop());
                 }
                 return;
@@ -412,8 +416,7 @@ namespace MIRELIX
         }
 
         /// <summary>
-        /// Toggles a name label; the off branch destroys it without resetting the field to null, so
-        /// the next call does not create a new label.
+        /// Toggles a name label: the first call shows it, the next destroys it, and so on.
         /// </summary>
         public bool showName()
         {
@@ -429,6 +432,7 @@ namespace MIRELIX
             else
             {
                 Tanarec.Instance.DestroyOverlay(label);
+                label = null;
                 return false;
             }
         }

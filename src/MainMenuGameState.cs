@@ -69,6 +69,8 @@ namespace MIRELIX
         public override void Terminate()
         {
             Tanarec.Instance.DestroyOverlay(mainscreen);
+            Tanarec.Instance.DestroyOverlay(mousePositionInfo);
+            Tanarec.Instance.DestroyOverlay(isIntersect);
         }
         public override void LButtonDown()
         {

@@ -45,9 +45,8 @@ namespace MIRELIX
             // unstable, so equal ZOrder values may swap.
             children_.Sort(SortByZOrder);
             SpriteBlendMode blendMode = SpriteBlendMode.AlphaBlend;
-            // Texture sort mode lets SpriteBatch reorder sprites by texture, which can undo the
-            // ZOrder sort where overlays overlap.
-            spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Texture, SaveStateMode.None);
+            // Deferred mode keeps the draw order, so overlapping elements stack by ZOrder.
+            spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.None);
             foreach (OverlayElement element in children_)
             {
                 if (element.Visible) element.Draw(spriteBatch, ref blendMode);

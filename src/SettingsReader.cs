@@ -31,7 +31,7 @@ namespace MIRELIX
 
         public void LoadSettingsFile()
         {
-            StreamReader readfile = new StreamReader("Data/Settings.txt");
+            using StreamReader readfile = new StreamReader("Data/Settings.txt");
             string temp;
             while ((temp = readfile.ReadLine()) != null)
             {

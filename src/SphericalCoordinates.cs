@@ -31,7 +31,7 @@ namespace MIRELIX
         {
             SphericalCoordinates s = new SphericalCoordinates();
             s.Radius = pos.Length();
-            s.Azimuth = (float)Math.Atan2(pos.X, pos.Z);
+            s.Azimuth = (float)Math.Atan2(pos.Z, pos.X);
             // Altitude is measured from +Y and lies in [0, π]; a zero vector gives 0/0 and a NaN
             // altitude.
             s.Altitude = (float)Math.Acos(pos.Y/s.Radius);

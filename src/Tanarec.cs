@@ -507,6 +507,7 @@ namespace MIRELIX {
 				if (CameraMatrix.Position.Z > mapend.Y) CameraMatrix.Position = new Vector3(CameraMatrix.Position.X, CameraMatrix.Position.Y, mapend.Y);
 			}
 			
+			mio.Update();
 			UpdateMouseState();
 
 
@@ -588,6 +589,7 @@ namespace MIRELIX {
 		public class MultiTouch : TUIO.TuioListener {
 			TUIO.TuioClient client;
 			Dictionary<int, TUIO.TuioCursor> cursors = new Dictionary<int, TUIO.TuioCursor>(32);
+			Queue<Action> refreshes = new Queue<Action>();
 
 			public MultiTouch(int port) {
 				client = new TUIO.TuioClient(port);
@@ -625,7 +627,22 @@ namespace MIRELIX {
 			#endregion
 
 			public void refresh(TUIO.TuioTime ftime) {
-				Tanarec.Instance.UpdateMultitouchState(cursors, ftime);
+				// Called on the touch client's receive thread: the cursors as they are now are
+				// handed to the game thread, which Update runs them on.
+				Dictionary<int, TUIO.TuioCursor> now;
+				lock (cursors)
+					now = new Dictionary<int, TUIO.TuioCursor>(cursors);
+				lock (refreshes)
+					refreshes.Enqueue(() => Tanarec.Instance.UpdateMultitouchState(now, ftime));
+			}
+
+			/// <summary>
+			/// Runs on the game thread, each frame, the touch refreshes that arrived since the last.
+			/// </summary>
+			public void Update() {
+				lock (refreshes)
+					while (refreshes.Count > 0)
+						refreshes.Dequeue()();
 			}
 		}
 		//----------------------------------------------------------------

@@ -19,7 +19,7 @@ namespace MIRELIX
 		{
 			new VertexElement( 0, 0, VertexElementFormat.Vector3, VertexElementMethod.Default, VertexElementUsage.Position, 0 ),
 			new VertexElement( 0, sizeof(float)*3, VertexElementFormat.Vector2, VertexElementMethod.Default, VertexElementUsage.TextureCoordinate, 0 ),
-			new VertexElement( 0, sizeof(float)*2, VertexElementFormat.Single, VertexElementMethod.Default, VertexElementUsage.TextureCoordinate, 1 )
+			new VertexElement( 0, sizeof(float)*5, VertexElementFormat.Single, VertexElementMethod.Default, VertexElementUsage.TextureCoordinate, 1 )
 		};
 	}
 }

@@ -148,6 +148,8 @@ namespace MIRELIX.Tests
 			Assert.True(Triangles(screen) > before);
 			Assert.Null(Tanarec.Instance.SquadSelect.SelectedSquad);
 			Assert.InRange(squad.Movement.WaypointList.Count, 4, 6);
+			// The arrow holds the drawn points alone, not the copies that take it to its end.
+			Assert.InRange(squad.Movement.ArrowWaypointList.wayPoints.Count, 4, 6);
 			Assert.All(squad.Movement.WaypointList, p => Assert.True(p.Z > 20 && p.Z < 41.5f));
 			Game.Send("button left up", "wait 600");
 			Assert.InRange(squad.Position.Z, 20, 25);
@@ -245,6 +247,19 @@ namespace MIRELIX.Tests
 			Assert.Equal(2f, Cleanbox.TurnAngle(1.95f, 2f, 0.1f));
 			Assert.Equal(3f - 0.1f, Cleanbox.TurnAngle(3f, 1f, 0.1f), 4);
 			Assert.Equal(0.18f, Cleanbox.AngDist(0.1f, 6.2f), 2);
+		}
+
+		[Fact]
+		public void SphericalRoundTripAndQuadBasisKeepTheirAxes()
+		{
+			Vector3 v = new Vector3(3, -2, 7);
+			Assert.True(Vector3.Distance(v, SphericalCoordinates.ToCartesian(SphericalCoordinates.FromCartesian(v))) < 0.001f);
+			// A quad turned to face +X stands upright: its Up is the world's.
+			Game.Send("wait 1");
+			GraphicsQuad quad = Tanarec.Instance.CreateGraphicsQuad("BaseSite");
+			quad.Direction = Vector3.UnitX;
+			Assert.True(Vector3.Distance(Vector3.Up, quad.quad.World.Up) < 0.001f);
+			Tanarec.Instance.DestroyGraphicsQuad(quad);
 		}
 
 		[Fact]

@@ -99,6 +99,14 @@ namespace MIRELIX.Tests
 		public void InGameMenu()
 		{
 			G.NewSkirmish();
+			// The menu's buttons went with its screen: direction keys find nothing to select.
+			System.Threading.Thread keys = new System.Threading.Thread(() =>
+			{
+				JalvazoUIManager.Instance.KeyReleased(Microsoft.Xna.Framework.Input.Keys.Down);
+				JalvazoUIManager.Instance.ButtonReleased(Microsoft.Xna.Framework.Input.Buttons.DPadUp);
+			}) { IsBackground = true };
+			keys.Start();
+			Assert.True(keys.Join(5000));
 			Assert.Contains("sprite UI/InGame/ingameui", G.Send(Key("Escape")));
 			Assert.DoesNotContain("sprite UI/InGame/ingameui", G.Send(Key("Escape")));
 			Assert.Contains("sprite UI/InGame/ingameui", G.Send(GameDriver.Click(820, 732)));
@@ -175,6 +183,9 @@ namespace MIRELIX.Tests
 			Assert.Contains("sprite UI/Menus/MainScreen", s);
 			Assert.DoesNotContain("Total Score", s);
 			Assert.Equal(2, JalvazoUIManager.Instance.ButtonList.Count);
+			// Back walks the history back to the first screen, and there does nothing.
+			string[] backs = { G.Send(Enumerable.Repeat(Key("Back"), 200).ToArray()), G.Send(Key("Back")) };
+			Assert.All(backs, b => Assert.Contains("sprite UI/Menus/MainScreen", b));
 		}
 
 		[Fact]

@@ -128,10 +128,16 @@ namespace MIRELIX.Tests
 				udp.Send(bundle.ToArray(), bundle.Count, "127.0.0.1", 3333);
 		}
 
+		/// <summary>
+		/// Runs frames until done: the game takes the touches in on its own thread, frame by frame.
+		/// </summary>
 		static void Await(Func<bool> done)
 		{
 			for (int i = 0; i < 400 && !done(); i++)
+			{
 				Thread.Sleep(5);
+				Game.Send("wait 1");
+			}
 			Assert.True(done());
 		}
 

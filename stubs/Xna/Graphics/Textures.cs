@@ -3,9 +3,10 @@
 // the PNG header there); RenderTarget2D.GetTexture returns a texture of the target's size.
 namespace Microsoft.Xna.Framework.Graphics
 {
-	public abstract class GraphicsResource
+	public abstract class GraphicsResource : System.IDisposable
 	{
 		public string Name { get; set; }
+		public void Dispose() { }
 	}
 
 	public abstract class Texture : GraphicsResource { }
