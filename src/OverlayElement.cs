@@ -142,9 +142,9 @@ namespace MIRELIX
                 {
                     currentBlendMode = BlendMode;
                     spriteBatch.End();
-                    // SpriteSortMode.Texture orders sprites within a batch by texture, not by the
-                    // order of Draw calls.
-                    spriteBatch.Begin(currentBlendMode, SpriteSortMode.Texture, SaveStateMode.None);
+                    // Deferred, as in Overlay.Draw, keeps the order of Draw calls, which is the
+                    // ZOrder.
+                    spriteBatch.Begin(currentBlendMode, SpriteSortMode.Deferred, SaveStateMode.None);
                 }
 
                 if (UseOriginalSize == false)
