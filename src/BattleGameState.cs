@@ -434,13 +434,13 @@ namespace MIRELIX
 
         public override void LButtonUp()
         {
-            // Collects every wagon and caravan, whoever owns it, so a release near a base
+            // Collects every wagon and caravan of the player's side, so a release near a base
             // redirects all of them there.
             LinkedList<Squad> things_that_moved = new LinkedList<Squad>();
             foreach (Squad squad in World.Instance.SquadList)
             {
-                if (squad.SquadGenre == SquadGenres.SQUAD_Wagon ||
-                 squad.SquadGenre == SquadGenres.SQUAD_Caravan)
+                if (squad.CombatSide != Global.ENEMY && (squad.SquadGenre == SquadGenres.SQUAD_Wagon ||
+                 squad.SquadGenre == SquadGenres.SQUAD_Caravan))
                 {
                     things_that_moved.AddLast(squad);
                 }
@@ -454,10 +454,10 @@ namespace MIRELIX
 
                 foreach (Squad squad in World.Instance.SquadList)
                 {
-                    if (squad.SquadGenre == SquadGenres.SQUAD_Base)
+                    if (squad.SquadGenre == SquadGenres.SQUAD_Base && squad.CombatSide != Global.ENEMY)
                     {
-                        // A base counts as hit within 5 world units of the release point; if
-                        // several are in range, the last one in the list wins.
+                        // A base of the player's side counts as hit within 5 world units of the
+                        // release point; if several are in range, the last one in the list wins.
                         if (Cleanbox.InRange(worldpos, squad.Position, 5.0f))
                         {
                             // The cast to Wagon throws if a caravan squad is not a Wagon.

@@ -111,9 +111,16 @@ namespace MIRELIX.Tests
 			Base fort = Fort(sites[0].Position, 10);
 			Wagon carrier = Add<Wagon>(SquadTypes.SQUAD_Wagon, SquadGenres.SQUAD_Wagon, fort.Position + new Vector3(10, 0, 0), 0);
 			carrier.Supply = 80;
+			Wagon red = Add<Wagon>(SquadTypes.SQUAD_Wagon, SquadGenres.SQUAD_Wagon, fort.Position - new Vector3(10, 0, 0), 1);
+			// A release at an enemy fort sends no wagon there, which would hand it the supply.
+			Inspect(Add<Base>(SquadTypes.SQUAD_Base, SquadGenres.SQUAD_Base, sites[2].Position, 1));
+			Game.Send("button left down\nwait 1\nbutton left up\nwait 1");
+			Assert.Null(carrier.DestinationBase);
 			Inspect(fort);
 			Game.Send("button left down\nwait 1\nbutton left up\nwait 1");
 			Assert.Same(fort, carrier.DestinationBase);
+			// Only the player's own wagons take the order.
+			Assert.Null(red.DestinationBase);
 			Game.Send("wait 300");
 			Assert.DoesNotContain(carrier, World.Instance.SquadList);
 			Assert.Equal(90, fort.GetResourceSilos().Supply);
