@@ -47,11 +47,10 @@ namespace MIRELIX
 				if (squad == this) continue;
 
 				// Squads within 10 units are each pushed half a unit apart, in opposite
-				// directions. Two squads on the same point give a zero vector, which Normalize
-				// turns into NaN.
+				// directions. Two squads on the same point take a random direction.
 				if (Cleanbox.InRange(Position, squad.Position, 10)) { 
 					Vector3 dir = squad.Position - Position;
-					
+					if (dir == Vector3.Zero) dir = Cleanbox.RandomOffset2D(1f);
 					dir.Normalize();
 					dir /= 2;
 					squad.Push += dir;
@@ -72,6 +71,7 @@ namespace MIRELIX
 						if (Cleanbox.InRange(Position +Movement.Velocity, squad.Position, squad.Combat.Range+10))
 						{
 							Vector3 dir = squad.Position - Position;
+							if (dir == Vector3.Zero) dir = Cleanbox.RandomOffset2D(1f);
 							dir.Normalize();
 
 							

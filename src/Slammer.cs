@@ -62,6 +62,7 @@ namespace MIRELIX
                         // Same-side squads within 10 units each get nudged 0.1 units apart per
                         // update, whatever their distance.
                         Vector3 direction = squad.Position - Position;
+                        if (direction == Vector3.Zero) direction = Cleanbox.RandomOffset2D(1f);
                         direction.Normalize();
 
                         direction = direction / SQUADSEPARATIONDISTANCE;
@@ -71,6 +72,7 @@ namespace MIRELIX
                     else
                     {
                         Vector3 direction = squad.Position - Position;
+                        if (direction == Vector3.Zero) direction = Cleanbox.RandomOffset2D(1f);
                         direction.Normalize();
                         // An enemy within 10 units is shoved hard away. This squad halts, drops
                         // its path and tells peers to clear it too.

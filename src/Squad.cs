@@ -129,6 +129,8 @@ namespace MIRELIX
                 if (Cleanbox.InRange(Position, squad.Position, separationdistance))
                 {
                     Vector3 direction = squad.Position - Position;
+                    // Squads on the same point are pushed apart along a random direction.
+                    if (direction == Vector3.Zero) direction = Vector3.Normalize(Cleanbox.RandomOffset2D(1f));
                     // Dividing by the squared length leaves a vector of length 1/distance, so
                     // closer squads push harder. Example: 5 units apart gives the other squad a
                     // push of 0.2, while this squad gets ten times that in the opposite direction.

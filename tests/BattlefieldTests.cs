@@ -95,6 +95,11 @@ namespace MIRELIX.Tests
 			Assert.Contains("\"" + hints[0] + "\"", screen);
 			Assert.True(int.Parse(Regex.Match(screen, @"Reinforcements in (\d+)").Groups[1].Value) < countdown);
 			Assert.Contains("\"" + hints[1] + "\"", Game.Send("wait 150"));
+
+			// Two squads on one point are pushed apart too.
+			Place(Pushers[1], Pushers[0].Position);
+			Game.Send("wait 20");
+			Assert.InRange(Vector3.Distance(Pushers[0].Position, Pushers[1].Position), 1, 20);
 		}
 
 		[Fact]
