@@ -77,7 +77,7 @@ namespace MIRELIX
                                     // waypoint the leader has. While the offset is within the
                                     // limit, placetogo works out to exactly the leader's
                                     // destination.
-                                    float separationconstraint = SelectedSquad.Movement.WaypointList.Count * 3;  //Max distances
+                                    float separationconstraint = (SelectedSquad.Movement != null ? SelectedSquad.Movement.WaypointList.Count : 0) * 3;  //Max distances
 
                                     if (separationconstraint < separationdist)
                                     {
@@ -182,9 +182,12 @@ namespace MIRELIX
                 SelectedSquad = closestsquad;
                 // Grabbing a squad discards its old path, both locally and for peers, so the new
                 // drag starts from where it stands.
-                SelectedSquad.Movement.Destination = SelectedSquad.Position;
-                SelectedSquad.Movement.WaypointList.Clear();
-                SelectedSquad.Movement.ArrowWaypointList.Clear();
+                if (SelectedSquad.Movement != null)
+                {
+                    SelectedSquad.Movement.Destination = SelectedSquad.Position;
+                    SelectedSquad.Movement.WaypointList.Clear();
+                    SelectedSquad.Movement.ArrowWaypointList.Clear();
+                }
 
                 NetworkHandler.SendClearWaypoints(SelectedSquad.GUID, SelectedSquad.Position);
             }
