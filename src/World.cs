@@ -222,6 +222,7 @@ namespace MIRELIX
                         SkirmishMenuGameState startupstate = new SkirmishMenuGameState(Tanarec.Instance);
                         startupstate.startupstate = "UI/Menus/ResultsMenu.txt";
                         Tanarec.Instance.CurrentGameState.ChangeGameState(startupstate);
+                        return;
                     }
                 }
             }
@@ -318,7 +319,7 @@ namespace MIRELIX
             foreach (Salvo S in SalvoList)
             {
                 S.Update();
-                if (S.NumberOfShots <= 0 || !S.RemovalOkay())
+                if (S.NumberOfShots <= 0 && S.RemovalOkay())
                 {
                     RemovalSalvoList.Add(S);
                 }
