@@ -251,9 +251,9 @@ namespace MIRELIX
         public void RemoveBaseComponent( BaseComp ComponentType ){
         	switch(ComponentType){
 	            case BaseComp.COMPONENT_Shield:
-	            	// Removing a shield divides Life and MaxLife by 3.
-	            	Life/=3; //concsitency lol
-	            	MaxLife/=3;
+	            	// Removing a shield divides Life and MaxLife by 4, undoing AddBaseComponent.
+	            	Life/=4; //concsitency lol
+	            	MaxLife/=4;
 	                break;
             }
         	
