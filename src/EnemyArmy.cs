@@ -119,9 +119,8 @@ namespace MIRELIX
                 {
                     if (Cleanbox.InRange(ea.ArmyPos, ea.BaseTarget.Position, 150))
                     {
-                        if (ea.BaseTarget.OccupyingBase == null)
-                            continue;
-                        if (World.Instance.CountUnits(ea.BaseTarget.Position, 50, 0) <= 0)
+                        if (ea.BaseTarget.OccupyingBase != null
+                            && World.Instance.CountUnits(ea.BaseTarget.Position, 50, 0) > 0)
                             continue;
                     }
                 }
@@ -145,14 +144,14 @@ namespace MIRELIX
                 }
 
             }
-            // If no army was within 300 units, this army moves toward the closest one instead. The
-            // list contains this army too, which is distance 0.
+            // If no army was within 300 units, this army moves toward the closest one instead.
             if (i == 0)
             {
                 EnemyArmy closestArmy = null;
                 float dist = 100000000;
                 foreach (EnemyArmy ea in World.Instance.enemyplayer.EnemyArmyList)
                 {
+                    if (ea == this) { continue; }
                     float NewDistance = (ea.ArmyPos - ArmyPos).LengthSquared();
                     if (NewDistance < dist)
                     {
@@ -169,12 +168,13 @@ namespace MIRELIX
 
         public void CalculatePosition()
         {
+            // With no squads left the army keeps its last position.
+            if (SquadList.Count == 0) return;
             ArmyPos = Vector3.Zero;
             foreach (Squad ns in SquadList)
             {
                 ArmyPos += ns.Position;
             }
-            // With no squads left this divides by zero, making ArmyPos NaN.
             ArmyPos /= SquadList.Count;
         }
 

@@ -252,6 +252,20 @@ namespace MIRELIX.Tests
 			G.Send("wait 2");
 			Assert.True(guard.AssistingBase);
 			Assert.All(guard.SquadList, s => Assert.Equal(blue.Position, Route(s).Last()));
+
+			// Hit with no other army within 300, an army heads for the nearest one.
+			EnemyArmy lone = Armies.First(a => a != guard && a.PlayerEncounteredTimer <= 0);
+			Armies.RemoveAll(a => a != lone && a != guard);
+			Vector3 far = Enumerable.Range(0, 16).Select(k => guard.ArmyPos + 350 * new Vector3((float)Math.Cos(k * 0.4f), 0, (float)Math.Sin(k * 0.4f)))
+				.First(v => W.enemyplayer.FindPath(v, guard.ArmyPos) != null && W.BaseSiteList.All(b => Vector3.Distance(b.Position, v) > 30)
+					&& W.SquadListByCombatSide[1].All(q => !(q is Base) || Vector3.Distance(q.Position, v) > 200));
+			for (int i = 0; i < lone.SquadList.Count; i++)
+				Park(lone.SquadList[i], far + new Vector3(0, 0, 4 * i));
+			lone.CalculatePosition();
+			Park(blue, far + new Vector3(15, 0, 0));
+			G.Send("wait 30");
+			Assert.True(lone.PlayerEncounteredTimer > 0);
+			Assert.All(lone.SquadList, s => Assert.True(Vector3.Distance(Route(s).Last(), guard.ArmyPos) < 30));
 		}
 
 		[Fact]
