@@ -53,7 +53,7 @@ namespace MIRELIX
 			// Fixed 600x600 buffer, so a wider or taller file throws. The width comes from the
 			// first line, and every later line must be at least that long.
 			PassableMap = new char[600,600];
-			StreamReader mapFile = new StreamReader("Content/Maps/PassableMap.txt");
+			using StreamReader mapFile = new StreamReader("Content/Maps/PassableMap.txt");
 			string line;
 			while((line = mapFile.ReadLine()) != null)
 			{
@@ -136,11 +136,11 @@ namespace MIRELIX
 			// counts as clear.
 			Vector3 dirN = dirV * (5f/dirL);
 			
-			// curPos starts one step ahead and advances again before the first test, so the first
-			// sample lies 10 units from start.
-			Vector3 curPos = start + dirN;
+			// curPos advances before each test, so the samples lie every 5 units from start, short
+			// of end.
+			Vector3 curPos = start;
 			
-			for(float i = 1; i<dirL; i+=5)
+			for(float i = 5; i<dirL; i+=5)
 			{
 				curPos += dirN;
 				char terrain = GetMapTile(curPos);
