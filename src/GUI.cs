@@ -54,6 +54,7 @@ namespace MIRELIX
             }
             buttonList.Clear();
             panelList.Clear();
+            selectedButton = null;
         }
 
         public void AddButton(string skinName, float locX, float locY, string command)
@@ -307,10 +308,8 @@ namespace MIRELIX
             BackPanel.Visible = true;
             DisplayText.Visible = true;
 
-            // The builder option is only turned on for bases and wagons; Hide is what turns it off
-            // again.
-            if (squad.SquadGenre == SquadGenres.SQUAD_Base || squad.SquadGenre == SquadGenres.SQUAD_Wagon)
-                BuilderOption.Visible = true;
+            // The builder option is shown for bases and wagons only.
+            BuilderOption.Visible = squad.SquadGenre == SquadGenres.SQUAD_Base || squad.SquadGenre == SquadGenres.SQUAD_Wagon;
         }
 
         public void Hide()
