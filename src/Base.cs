@@ -50,9 +50,9 @@ namespace MIRELIX
 		    SlotsDescription="";
 		    foreach(KeyValuePair<BaseComp, BaseComponent> entry in ComponentList){
             	    BaseComponent comp = entry.Value;
-            	    int ammount = comp.Count;
-            	    if(ammount>0){
-            		    SlotsDescription+=comp.ComponentName+" Lv "+ammount+"\n";
+            	    int amount = comp.Count;
+            	    if(amount>0){
+            		    SlotsDescription+=comp.ComponentName+" Lv "+amount+"\n";
             	    }
             }
 	    }
@@ -62,7 +62,7 @@ namespace MIRELIX
 		    SquadGenre = SquadGenres.SQUAD_Base;
 	    }
 
-	    public override void Init(int type, Vector3 position, int combatside, int allegiance){
+	    public override void Init(int genre, Vector3 position, int combatside, int allegiance){
 		    Name = (string)World.Instance.BaseNames[usedbasenames++];
 		    // Wrapped right after the increment, so the next lookup stays inside the list as long
 		    // as its size does not shrink.
@@ -75,7 +75,7 @@ namespace MIRELIX
         		ResourcePip[i].Position = position + new Vector3(-9,0,-i*2);
         		ResourcePip[i].Visible = false;
             }
-            base.Init(type,position,combatside,allegiance);
+            base.Init(genre,position,combatside,allegiance);
 
 		    selectednode.Position = Position;
 		    DesignationInfo = Name.ToUpper()+": ";
@@ -103,9 +103,7 @@ namespace MIRELIX
 		    Position = position;
 	    }
         public Resource GetResourceSilos(){
-            Resource NodeResources = (Resource)GetBaseComponent(BaseComp.COMPONENT_Resource);
-            if(NodeResources==null) return null;
-            return NodeResources;
+            return (Resource)GetBaseComponent(BaseComp.COMPONENT_Resource);
 	    }
 
 	    /// <summary>
@@ -134,8 +132,7 @@ namespace MIRELIX
             Vector2 MinimapPosition = World.Instance.Map.WorldToMinimap(Position);
             SquadMinimapSymbol.SetScreenPosition(MinimapPosition.X, MinimapPosition.Y);
 
-            int playerIndex = 0;
-            for (int playerControllerCount = Global.PlayerControllerCount; playerIndex < playerControllerCount; ++playerIndex)
+            for (int player = 0; player < Global.PlayerControllerCount; player++)
             {
                 Description.SetScreenPositionsFromWorldPixelOffsets(Position, DescriptionOffsetX, 20f);
             }
@@ -201,13 +198,13 @@ namespace MIRELIX
 
         public override String GetDisplayInfo()
 	    {
-	          String retu = DesignationInfo;
-	          retu += "HP: " + Life + "/" + MaxLife + ", ";
-	          retu += "NRG: " + Energy + "/" + MaxEnergy + "\n";
+	          String info = DesignationInfo;
+	          info += "HP: " + Life + "/" + MaxLife + ", ";
+	          info += "NRG: " + Energy + "/" + MaxEnergy + "\n";
 	          // Shows the stored OccupiedSlots as it is, without recounting.
-	          retu += "Capacity: " + OccupiedSlots + "/" + TotalSlots + "\n";
-	          retu += GetComponentsDescription();
-	          return retu;
+	          info += "Capacity: " + OccupiedSlots + "/" + TotalSlots + "\n";
+	          info += GetComponentsDescription();
+	          return info;
 	    }
 
         public void AddBaseComponent( BaseComp ComponentType ){

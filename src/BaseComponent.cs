@@ -78,7 +78,7 @@ namespace MIRELIX
 				if (Supply < transporterAmount) transporterAmount = Supply;
 				Supply -= transporterAmount;
 
-				Wagon wagon = (Wagon)World.Instance.CreateSquad((int)SquadTypes.SQUAD_Wagon, 7, Parent.Position + Cleanbox.RandomOffset2D(2f), Parent.CombatSide, Parent.Allegiance);
+				Wagon wagon = (Wagon)World.Instance.CreateSquad((int)SquadTypes.SQUAD_Wagon, (int)SquadGenres.SQUAD_Wagon, Parent.Position + Cleanbox.RandomOffset2D(2f), Parent.CombatSide, Parent.Allegiance);
 				wagon.Supply = transporterAmount;
 			}
 		}
@@ -202,33 +202,31 @@ namespace MIRELIX
 				
 				if (ConstructionType == ConstructionTypes.CONSTRUCT_Unit)
 				{
-					Squad squad;
-
 					// Item types without a case finish without spawning anything.
 					switch (ConstructionItemType)
 					{
 						case (int)SquadTypes.SQUAD_LightPusher:
-							squad = World.Instance.CreateSquad((int)SquadTypes.SQUAD_LightPusher, 0, Position, Parent.CombatSide, Parent.Allegiance);
+							World.Instance.CreateSquad((int)SquadTypes.SQUAD_LightPusher, (int)SquadGenres.SQUAD_Pusher, Position, Parent.CombatSide, Parent.Allegiance);
 							break;
 
 						case (int)SquadTypes.SQUAD_HeavyPusher:
-							squad = World.Instance.CreateSquad((int)SquadTypes.SQUAD_HeavyPusher, 0, Position, Parent.CombatSide, Parent.Allegiance);
+							World.Instance.CreateSquad((int)SquadTypes.SQUAD_HeavyPusher, (int)SquadGenres.SQUAD_Pusher, Position, Parent.CombatSide, Parent.Allegiance);
 							break;
 
 						case (int)SquadTypes.SQUAD_Skirmisher:
-							squad = World.Instance.CreateSquad((int)SquadTypes.SQUAD_Skirmisher, 1, Position, Parent.CombatSide, Parent.Allegiance);
+							World.Instance.CreateSquad((int)SquadTypes.SQUAD_Skirmisher, (int)SquadGenres.SQUAD_Skirmisher, Position, Parent.CombatSide, Parent.Allegiance);
 							break;
 
 						case (int)SquadTypes.SQUAD_Slammer:
-							squad = World.Instance.CreateSquad((int)SquadTypes.SQUAD_Slammer, 2, Position, Parent.CombatSide, Parent.Allegiance);
+							World.Instance.CreateSquad((int)SquadTypes.SQUAD_Slammer, (int)SquadGenres.SQUAD_Slammer, Position, Parent.CombatSide, Parent.Allegiance);
 							break;
 
 						case (int)SquadTypes.SQUAD_Artillery:
-							squad = World.Instance.CreateSquad((int)SquadTypes.SQUAD_Artillery, 3, Position, Parent.CombatSide, Parent.Allegiance);
+							World.Instance.CreateSquad((int)SquadTypes.SQUAD_Artillery, (int)SquadGenres.SQUAD_Artillery, Position, Parent.CombatSide, Parent.Allegiance);
 							break;
 
 						case (int)SquadTypes.SQUAD_Builder:
-							squad = World.Instance.CreateSquad((int)SquadTypes.SQUAD_Builder, 5, Position + Cleanbox.RandomOffset2D(1f), Parent.CombatSide, Parent.Allegiance);
+							World.Instance.CreateSquad((int)SquadTypes.SQUAD_Builder, (int)SquadGenres.SQUAD_Builder, Position + Cleanbox.RandomOffset2D(1f), Parent.CombatSide, Parent.Allegiance);
 							break;
 					}
 				}
@@ -344,7 +342,7 @@ namespace MIRELIX
 	class Repair : BaseComponent
 	{
 		private int RepairAmount;
-		private List<Squad> GarrisonnedUnits = new List<Squad>();
+		private List<Squad> GarrisonedUnits = new List<Squad>();
 
 		public override void Init()
 		{
@@ -366,7 +364,7 @@ namespace MIRELIX
 				World.Instance.SquadListByCombatSide[squad.CombatSide].Remove(squad);
 			}
 
-			GarrisonnedUnits.Add(squad);
+			GarrisonedUnits.Add(squad);
 		}
 
 		public void Ungarrison(Squad squad)
@@ -379,7 +377,7 @@ namespace MIRELIX
 				World.Instance.SquadListByCombatSide[squad.CombatSide].Add(squad);
 			}
 
-			GarrisonnedUnits.Remove(squad);
+			GarrisonedUnits.Remove(squad);
 		}
 	}
 }

@@ -13,13 +13,13 @@ namespace MIRELIX
             SquadGenre = SquadGenres.SQUAD_Builder;
         }
 
-        public override void Init(int type, Vector3 position, int combatside, int allegiance)
+        public override void Init(int genre, Vector3 position, int combatside, int allegiance)
         {
             Squad.usedsquadnames %= World.Instance.SquadNames.Count;
             Name = (string)World.Instance.SquadNames[Squad.usedsquadnames++];
             Direction = Vector3.UnitZ;
 
-            base.Init(type, position, combatside, allegiance);
+            base.Init(genre, position, combatside, allegiance);
 
             DesignationInfo = Name.ToUpper() + ": ";
             DesignationInfo += "Builder\n";

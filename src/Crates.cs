@@ -51,33 +51,33 @@ namespace MIRELIX
                 Position.X = Cleanbox.RandomNo() * World.Instance.Map.ActualMapSize.X - World.Instance.Map.ActualMapSize.X/2;
                 Position.Y = 0;
                 Position.Z = Cleanbox.RandomNo() * World.Instance.Map.ActualMapSize.Y - World.Instance.Map.ActualMapSize.Y/2;
-                // Clear becomes true when the spot is within 50 of a crate or a base site, and
+                // Blocked becomes true when the spot is within 50 of a crate or a base site, and
                 // that rejects the spot.
-                bool Clear = false;
+                bool Blocked = false;
                 foreach (Crate c in CrateList)
                 {
                     if (Cleanbox.InRange(Position, c.Position, 50))
                     {
-                        Clear = true;
+                        Blocked = true;
                         break;
                     }
                 }
 
-                foreach (BaseSite c in World.Instance.BaseSiteList)
+                foreach (BaseSite site in World.Instance.BaseSiteList)
                 {
-                    if (Cleanbox.InRange(Position, c.Position, 50))
+                    if (Cleanbox.InRange(Position, site.Position, 50))
                     {
-                        Clear = true;
+                        Blocked = true;
                         break;
                     }
                 }
 
                 // A spot is accepted only if its own tile and the four tiles 10 units away along X
                 // and Z are all ' '.
-                if (Clear == true)
+                if (Blocked == true)
                 {
                 }
-                else if (Clear == false
+                else if (Blocked == false
                 && World.Instance.Map.GetMapTile(Position) == ' '
                 && World.Instance.Map.GetMapTile(Position - Vector3.UnitX*10) == ' '
                 && World.Instance.Map.GetMapTile(Position + Vector3.UnitX*10) == ' '

@@ -58,9 +58,9 @@ namespace MIRELIX
             {
                 // Frame to cell: column = frame % width, row = frame / width. For a 7-wide grid
                 // frame 9 is column 2, row 1, i.e. u = 2/7, v = 1/4.
-                float a = (float)(explosion.FrameNo % width_in_frames) / width_in_frames;
-                float b = (float)(Math.Floor((float)explosion.FrameNo / width_in_frames))/height_in_frames;
-                explosion.billboard.SetUV(new Vector4(a, b, a + frame_width_as_percentage_of_texture, b + frame_height_as_percentage_of_texture));
+                float u = (float)(explosion.FrameNo % width_in_frames) / width_in_frames;
+                float v = (float)(Math.Floor((float)explosion.FrameNo / width_in_frames))/height_in_frames;
+                explosion.billboard.SetUV(new Vector4(u, v, u + frame_width_as_percentage_of_texture, v + frame_height_as_percentage_of_texture));
                 explosion.FrameNo += 1;
                 if (explosion.FrameNo >= number_of_frames)
                 {

@@ -53,7 +53,7 @@ namespace MIRELIX
 
             Destination = Parent.Position;
             // Side 0 draws blue arrows, every other side red.
-            ArrowWaypointList = new ArrowWayPoints(Parent.CombatSide == 0 ? 0 : 1);
+            ArrowWaypointList = new ArrowWayPoints(Parent.CombatSide == Global.FRIEND ? 0 : 1);
         }
 
         public void Update()

@@ -17,7 +17,7 @@ namespace MIRELIX
         /// <summary>
         /// This function runs whenever a new Pusher squad is created
         /// </summary>
-        public override void Init(int type, Vector3 position, int combatside, int allegiance)
+        public override void Init(int genre, Vector3 position, int combatside, int allegiance)
         {
             /// Name them
             Squad.usedsquadnames %= World.Instance.SquadNames.Count;
@@ -25,7 +25,7 @@ namespace MIRELIX
             Direction = Vector3.UnitZ;
 
             /// Initialize Squad
-            base.Init(type, position, combatside, allegiance);
+            base.Init(genre, position, combatside, allegiance);
 
             DesignationInfo = Name.ToUpper() + ": ";
             DesignationInfo += "Pusher\n";

@@ -12,19 +12,17 @@ namespace MIRELIX
 			SquadGenre = SquadGenres.SQUAD_Skirmisher;
 		}
 			
-		public override void Init(int type, Vector3 position, int combatside, int allegiance)
+		public override void Init(int genre, Vector3 position, int combatside, int allegiance)
 		{
 			// Names are reused cyclically. An empty SquadNames list makes the modulo throw
 			// DivideByZeroException.
 			usedsquadnames %= World.Instance.SquadNames.Count;
 			Name = (string)World.Instance.SquadNames[usedsquadnames++];			
 
-			string materialname = "";
-
 			//Settings
 			Direction = Vector3.UnitZ;
 
-			base.Init(type, position, combatside, allegiance);
+			base.Init(genre, position, combatside, allegiance);
 
 			//Assign gui elements
 			DesignationInfo = Name.ToUpper() + ": ";
@@ -48,7 +46,7 @@ namespace MIRELIX
 
 				// Squads within 10 units are each pushed half a unit apart, in opposite
 				// directions. Two squads on the same point take a random direction.
-				if (Cleanbox.InRange(Position, squad.Position, 10)) { 
+				if (Cleanbox.InRange(Position, squad.Position, SQUADSEPARATIONDISTANCE)) { 
 					Vector3 dir = squad.Position - Position;
 					if (dir == Vector3.Zero) dir = Cleanbox.RandomOffset2D(1f);
 					dir.Normalize();

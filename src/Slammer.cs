@@ -15,7 +15,7 @@ namespace MIRELIX
         /// <summary>
         /// This function runs whenever a new Slammer squad is created
         /// </summary>
-        public override void Init(int type, Vector3 position, int combatside, int allegiance)
+        public override void Init(int genre, Vector3 position, int combatside, int allegiance)
         {
             /// Name them
             Squad.usedsquadnames %= World.Instance.SquadNames.Count;
@@ -25,7 +25,7 @@ namespace MIRELIX
             Direction = Vector3.UnitZ;
 
             /// Initialize Squad
-            base.Init(type, position, combatside, allegiance);
+            base.Init(genre, position, combatside, allegiance);
 
             // Name must be assigned before base.Init, which builds the description overlay from
             // it.

@@ -188,9 +188,9 @@ namespace MIRELIX
             // Picks one of eight fog frames at random. The Min keeps the index at 7 if RandomNo
             // returns 1, because frame 8 would fall past the strip. Example: frame 3 maps to u
             // from 0.375 to 0.5.
-            int fowframe = (int)((float)Cleanbox.RandomNo() * 8f);
+            int fowframe = (int)(Cleanbox.RandomNo() * 8f);
             fowframe = Math.Min(fowframe, 7);
-            fogOfWar.SetUV(new Vector4(fowframe / 8f, 0.0f, ((float)(fowframe + 1f)) / 8.0f, 1.0f));
+            fogOfWar.SetUV(new Vector4(fowframe / 8f, 0.0f, (fowframe + 1f) / 8.0f, 1.0f));
             fogOfWar.Position = Position;        
 
             UpdateUnitHealthOnSquadBody();
@@ -231,7 +231,7 @@ namespace MIRELIX
             // Maps Life onto one of seven equal columns of the body texture, each 1/7 wide to
             // match UnitHealthUVOffset. Example: Life 450 gives floor(2.25)+1 = 3, so u = 3/7.
             // Life 1000 gives 6/7. Anything above 1000 is clamped to 6/7.
-            float scaledunithealth = ((float)Math.Floor(((((float)Life)/1000f)*5f)) + 1)/7f;
+            float scaledunithealth = ((float)Math.Floor((Life/1000f)*5f) + 1)/7f;
             if (Life > 1000)
             {
                 scaledunithealth = 6 / 7f;
@@ -316,41 +316,41 @@ namespace MIRELIX
         /// <returns>A string with all the Squad information</returns>
         public virtual string GetDisplayInfo()
         {
-            String TempString = DesignationInfo;
+            String info = DesignationInfo;
 
             /// Information about the squad HP and Nrg
-            TempString += "HP: " + Life.ToString() + "/" + MaxLife.ToString() + "\n";
-            TempString += "NRG: " + Energy.ToString() + "/" + MaxEnergy.ToString() + "\n";
+            info += "HP: " + Life.ToString() + "/" + MaxLife.ToString() + "\n";
+            info += "NRG: " + Energy.ToString() + "/" + MaxEnergy.ToString() + "\n";
 
-            if (Suppression > 0) TempString += "Suppression: " + Suppression.ToString() + "\n";
+            if (Suppression > 0) info += "Suppression: " + Suppression.ToString() + "\n";
 
             switch (CurrentMapTile)
             {
                 case 'W':
-                    TempString += "Crossing water.\n";
+                    info += "Crossing water.\n";
                     break;
 
                 case 'G':
-                    TempString += "In trees.\n";
+                    info += "In trees.\n";
                     break;
 
                 case 'M':
-                    TempString += "Mountainwalk.\n";
+                    info += "Mountainwalk.\n";
                     break;
 
                 case 'D':
-                    TempString += "Deep water.\n";
+                    info += "Deep water.\n";
                     break;
 
                 case 'R':
-                    TempString += "Road.\n";
+                    info += "Road.\n";
                     break;
 
                 default:
                     break;
             }
 
-            return TempString;
+            return info;
         }
 
         public void TakeDamage(int DamageAmount)
@@ -359,7 +359,7 @@ namespace MIRELIX
             {
                 // Squads on the friendly side take 20% more, truncated toward zero. Example: 7
                 // becomes 8.
-                DamageAmount = (int)((float)DamageAmount * 1.2f);
+                DamageAmount = (int)(DamageAmount * 1.2f);
             }
 
             // Only the largest hit since the last application is kept, so smaller hits in the same

@@ -90,9 +90,9 @@ namespace MIRELIX
                                     }
 
                                     Vector3 placetogo = squad.Position + Separation + MoveSeparation;
-                                    char maptile2 = World.Instance.Map.GetMapTile(placetogo);
+                                    char placetile = World.Instance.Map.GetMapTile(placetogo);
 
-                                    if (!(maptile2 == 'D' || maptile2 == 'M'))
+                                    if (!(placetile == 'D' || placetile == 'M'))
                                     {
                                         if (squad.Movement != null)
                                         {
