@@ -49,8 +49,7 @@ namespace MIRELIX
                 CircleSelectPoints.AddLast(addpoint);
                 LastCirclePoint = addpoint;
 
-                Vector3 worldtmp = Tanarec.Instance.ScreenToWorld(addpoint);
-                CircleSelectPointList.AddPoint(worldtmp);
+                CircleSelectPointList.AddPoint(Tanarec.Instance.ScreenToWorld(addpoint));
                 
             }
         }
@@ -65,8 +64,7 @@ namespace MIRELIX
 
             LastCirclePoint = new Vector2(MousePos.X, MousePos.Y);
 
-            Vector3 worldtmp = Tanarec.Instance.ScreenToWorld(MousePos);
-            CircleSelectPointList.AddPoint(worldtmp);
+            CircleSelectPointList.AddPoint(Tanarec.Instance.ScreenToWorld(MousePos));
             
         }
         public void EndCircleSelect(Vector2 MousePos)
@@ -81,7 +79,7 @@ namespace MIRELIX
                 {
                     // Side 1 is skipped, so a loop never captures those squads, and bases are
                     // never loop-selected either.
-                    if (squad.CombatSide == 1)
+                    if (squad.CombatSide == Global.ENEMY)
                         continue; //no enemies.
                     if (squad.SquadGenre == SquadGenres.SQUAD_Base)
                         continue;
@@ -121,7 +119,7 @@ namespace MIRELIX
         public MessageStack MessageListing = new MessageStack();
         public BuildMenu BuildMenuListing = new BuildMenu();
         public Tutorial TutorialListing = new Tutorial();
-        public GUI grui = new GUI();
+        public GUI gui = new GUI();
 
         public BattleGameState()
         {
@@ -140,7 +138,7 @@ namespace MIRELIX
 
         public override void Init()
         {
-            grui.Init();
+            gui.Init();
 
             World.Instance.Init();
             BuildMenuListing.Init();
@@ -333,16 +331,14 @@ namespace MIRELIX
                                     {
 										  // Order type 1 means component and 0 means unit in the
 										  // message, matching the two Construct calls.
-										  NetworkHandler.SendBaseConstructionOrder(basesquad.GUID, 1, i);
-                                        bool result = construct.Construct(ConstructionTypes.CONSTRUCT_Component, i);
-                                        if (result)
+										  NetworkHandler.SendBaseConstructionOrder(basesquad.GUID, (int)ConstructionTypes.CONSTRUCT_Component, i);
+                                        if (construct.Construct(ConstructionTypes.CONSTRUCT_Component, i))
                                             SoundManager.Instance.Play("BeginBuild");
                                     }
                                     else //Unit Constructing Begin
                                     {
-										NetworkHandler.SendBaseConstructionOrder(basesquad.GUID, 0, i);
-                                        bool result = construct.Construct(ConstructionTypes.CONSTRUCT_Unit, i);
-                                        if (result)
+										NetworkHandler.SendBaseConstructionOrder(basesquad.GUID, (int)ConstructionTypes.CONSTRUCT_Unit, i);
+                                        if (construct.Construct(ConstructionTypes.CONSTRUCT_Unit, i))
                                             SoundManager.Instance.Play("BeginBuild");
                                     }
 
@@ -436,17 +432,17 @@ namespace MIRELIX
         {
             // Collects every wagon and caravan of the player's side, so a release near a base
             // redirects all of them there.
-            LinkedList<Squad> things_that_moved = new LinkedList<Squad>();
+            LinkedList<Squad> playerwagons = new LinkedList<Squad>();
             foreach (Squad squad in World.Instance.SquadList)
             {
                 if (squad.CombatSide != Global.ENEMY && (squad.SquadGenre == SquadGenres.SQUAD_Wagon ||
                  squad.SquadGenre == SquadGenres.SQUAD_Caravan))
                 {
-                    things_that_moved.AddLast(squad);
+                    playerwagons.AddLast(squad);
                 }
             }
 
-            if (things_that_moved.Count > 0)
+            if (playerwagons.Count > 0)
             {
                 //get position of mouse in world.
 
@@ -461,7 +457,7 @@ namespace MIRELIX
                         if (Cleanbox.InRange(worldpos, squad.Position, 5.0f))
                         {
                             // The cast to Wagon throws if a caravan squad is not a Wagon.
-                            foreach (Wagon wagon in things_that_moved)
+                            foreach (Wagon wagon in playerwagons)
                             {
                                 wagon.DestinationBase = squad;
 								NetworkHandler.SendSetWagonDestination(wagon.GUID, squad.GUID);
@@ -504,7 +500,7 @@ namespace MIRELIX
             // Only squads within 0.05 screen units of the pointer are picked, compared as squared
             // distances (0.0025) to avoid square roots.
             float lowestdist = 0.05f * 0.05f;
-            Squad closestbase = null;
+            Squad closestsquad = null;
 
 
             foreach (Squad squad in World.Instance.SquadList)
@@ -514,20 +510,20 @@ namespace MIRELIX
 
                 if (screenspacedist < lowestdist)
                 {
-                    closestbase = squad;
+                    closestsquad = squad;
                     lowestdist = screenspacedist;
                 }
             }
 
 
-            if (closestbase != null)
+            if (closestsquad != null)
             {
                 // The nearest squad of any kind is found first, and only if it is a base does its
                 // selection marker show, so a closer unit hides a base marker.
-                if (closestbase.SquadGenre == SquadGenres.SQUAD_Base)
+                if (closestsquad.SquadGenre == SquadGenres.SQUAD_Base)
                 {
-                    if (closestbase.selectednode != null)
-                        closestbase.selectednode.Visible = true;
+                    if (closestsquad.selectednode != null)
+                        closestsquad.selectednode.Visible = true;
                 }
             }
 
@@ -580,7 +576,7 @@ namespace MIRELIX
             // controller handle it.
             Command.call(key.ToString());
 
-			grui.KeyReleased(key);
+			gui.KeyReleased(key);
             Global.PlayerController[Global.MouseUsingPlayer].KeyReleased(key);
             if (key == Keys.Escape)
             {

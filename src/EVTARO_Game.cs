@@ -79,7 +79,7 @@ namespace MIRELIX
 		protected override void UnloadContent()
 		{
 			Tanarec.Instance.TerminateTanarec();
-			Tanarec.Instance.mio.terminate();
+			Tanarec.Instance.MultiTouchInput.terminate();
 		}
 
 		protected override void Update(GameTime gameTime)

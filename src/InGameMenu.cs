@@ -38,7 +38,7 @@ namespace MIRELIX
         {
             // Overlay positions are screen fractions, so 0.5 is the horizontal centre. The panel
             // spans 0.3 to 0.7.
-            float middle = 1 * 0.5f;
+            float middle = 0.5f;
 
             BackPanel = Tanarec.Instance.CreateOverlay("UI/InGame/ingameui", middle - 0.2f, 0.2f, 0.4f, 0.6f, 9, SpriteBlendMode.AlphaBlend, false);
             // The selector starts off-screen at (-1, -1) until a button is hovered.
@@ -113,9 +113,9 @@ namespace MIRELIX
                     // World.Terminate.
                     if (selectedbuttonname == "Quit")
                     {
-                        SkirmishMenuGameState startupstate = new SkirmishMenuGameState(Tanarec.Instance);
-                        startupstate.startupstate = "UI/Menus/ResultsMenu.txt";
-                        Tanarec.Instance.CurrentGameState.ChangeGameState(startupstate);
+                        SkirmishMenuGameState resultsstate = new SkirmishMenuGameState(Tanarec.Instance);
+                        resultsstate.startupstate = "UI/Menus/ResultsMenu.txt";
+                        Tanarec.Instance.CurrentGameState.ChangeGameState(resultsstate);
                     }
                     SoundManager.Instance.Play("UIClicked");
                     // Returning true tells the caller the click was used by the menu.

@@ -132,7 +132,7 @@ namespace MIRELIX
                 case PacketID.BaseConstructionOrder:
                     int type = reader.ReadInt32();
                     if (squad is Base)
-                        GetConstruction(squad).Construct(type == 1 ? ConstructionTypes.CONSTRUCT_Component : ConstructionTypes.CONSTRUCT_Unit, reader.ReadInt32());
+                        GetConstruction(squad).Construct(type == (int)ConstructionTypes.CONSTRUCT_Component ? ConstructionTypes.CONSTRUCT_Component : ConstructionTypes.CONSTRUCT_Unit, reader.ReadInt32());
                     break;
 
                 case PacketID.CancelConstructBase:

@@ -57,7 +57,7 @@ namespace MIRELIX {
 		int tanarecupdatecount = 0;
 		public TextOverlayElement accels;
 		public bool Paused = false;
-		public MultiTouch mio;
+		public MultiTouch MultiTouchInput;
 		public SquadSelection SquadSelect = new SquadSelection();
 		public CircleSelection CircleSelect = new CircleSelection();
 
@@ -276,9 +276,6 @@ namespace MIRELIX {
 		}
 
 		public void CamControlUpdate() {
-			Vector3 MiddleOfScreen = Instance.ScreenToWorld(new Vector2(0.5f, 0.5f));
-			Vector3 HeightVector = CameraMatrix.Position - MiddleOfScreen;
-			SphericalCoordinates sv = SphericalCoordinates.FromCartesian(HeightVector);
 			if (Instance.GetKeyState(Keys.J)) {
 				// Yaw of 0.01 rad about world Y per fixed step, which is 1 rad per second at 100
 				// steps. It is multiplied on the right here but on the left for I/K, and the side
@@ -291,8 +288,6 @@ namespace MIRELIX {
 				CameraMatrix.Orientation *= Quaternion.CreateFromAxisAngle(Vector3.UnitY, 0.01f);
 				CameraHeading += 0.01f;
 			}
-
-				Matrix m = CameraMatrix.Matrix;
 
 				if (Instance.GetKeyState(Keys.I)) {
 						CameraMatrix.Orientation = Quaternion.CreateFromAxisAngle(Vector3.UnitX, -0.01f) * CameraMatrix.Orientation;
@@ -382,44 +377,33 @@ namespace MIRELIX {
 		/// </summary>
 		public Vector3 ScreenToWorld(Vector2 screenpos) {
 			Vector3 close = new Vector3(
-				(float)screenpos.X * WindowWidth,
-				(float)screenpos.Y * WindowHeight,
+				screenpos.X * WindowWidth,
+				screenpos.Y * WindowHeight,
 				0.1f);
 
 			Vector3 far = new Vector3(
-				(float)screenpos.X * WindowWidth,
-				(float)screenpos.Y * WindowHeight,
+				screenpos.X * WindowWidth,
+				screenpos.Y * WindowHeight,
 				1);
-
-			Matrix world = Matrix.CreateTranslation(0, 0, 0);
 
 			Vector3 closeunproject = mViewport.Unproject(close,
 									mCamera.Projection,
 									mCamera.View,
-									world);
+									Matrix.Identity);
 
 			Vector3 farunproject = mViewport.Unproject(far,
 									mCamera.Projection,
 									mCamera.View,
-									world);
+									Matrix.Identity);
 
 			Vector3 ray = farunproject - closeunproject;
 			ray.Normalize();
 
 			Vector3 origin = closeunproject;
 
-			float coord1 = origin.Y;
-			float coord2 = ray.Y;
-
 			// Scaling -ray by origin.Y / ray.Y cancels the origin's height, so the result's Y is
 			// 0.
-			Vector3 worldpos =  (  
-									(-ray) * 
-									(coord1 / coord2) + 
-									origin
-								);
-
-			return worldpos;
+			return (-ray) * (origin.Y / ray.Y) + origin;
 		}
 
 		public Vector2 WorldToScreen(Vector3 worldpos) {
@@ -507,7 +491,7 @@ namespace MIRELIX {
 				if (CameraMatrix.Position.Z > mapend.Y) CameraMatrix.Position = new Vector3(CameraMatrix.Position.X, CameraMatrix.Position.Y, mapend.Y);
 			}
 			
-			mio.Update();
+			MultiTouchInput.Update();
 			UpdateMouseState();
 
 
@@ -556,7 +540,7 @@ namespace MIRELIX {
 
 		void InitMultitouch() {
 			// 3333 is TUIO's customary port.
-			mio = new MultiTouch(3333);
+			MultiTouchInput = new MultiTouch(3333);
 		}
 
 		/// <summary>

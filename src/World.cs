@@ -34,7 +34,7 @@ namespace MIRELIX
         {
             if (flagtype != 7)
             {
-                if (combatside == 0)
+                if (combatside == Global.FRIEND)
                 {
                     return Tanarec.Instance.CreateGraphicsQuad("BlueFlag" + flagtype.ToString(), 14, 14, 10);
                 }
@@ -45,7 +45,7 @@ namespace MIRELIX
             }
             else
             {
-                if (combatside == 0)
+                if (combatside == Global.FRIEND)
                 {
                     return Tanarec.Instance.CreateGraphicsQuad("BlueFlag" + flagtype.ToString(), 15, 15, 10);
                 }
@@ -80,7 +80,7 @@ namespace MIRELIX
             }
             else
             {
-                if (combatside == 0)
+                if (combatside == Global.FRIEND)
                 {
                     return Tanarec.Instance.CreateGraphicsQuad("SquadBodyBlue");
                 }
@@ -97,11 +97,11 @@ namespace MIRELIX
         /// </summary>
         public OverlayElement CreateMinimapSymbol(int combatside)
         {
-            if (combatside == 0)
+            if (combatside == Global.FRIEND)
             {
                 return Tanarec.Instance.CreateOverlay("Squads/blue", 0, 0, 0.003f, 0.004f, 9);
             }
-            else if (combatside == 1)
+            else if (combatside == Global.ENEMY)
             {
                 return Tanarec.Instance.CreateOverlay("Squads/red", 0, 0, 0.003f, 0.004f, 9);
             }
@@ -219,9 +219,9 @@ namespace MIRELIX
                     if (VictoryTimer > 10000)
                     {
                         Terminate();
-                        SkirmishMenuGameState startupstate = new SkirmishMenuGameState(Tanarec.Instance);
-                        startupstate.startupstate = "UI/Menus/ResultsMenu.txt";
-                        Tanarec.Instance.CurrentGameState.ChangeGameState(startupstate);
+                        SkirmishMenuGameState resultsstate = new SkirmishMenuGameState(Tanarec.Instance);
+                        resultsstate.startupstate = "UI/Menus/ResultsMenu.txt";
+                        Tanarec.Instance.CurrentGameState.ChangeGameState(resultsstate);
                         return;
                     }
                 }
@@ -235,20 +235,20 @@ namespace MIRELIX
 
             // Each flag starts true and is cleared when a squad of that side is found. A flag
             // still true after the loop means that side has no squads left.
-            bool playerexists = true;
-            bool enemyexists = true;
+            bool playerdefeated = true;
+            bool enemydefeated = true;
             foreach (Squad s in SquadList)
             {
-                if (s.CombatSide == 0) playerexists = false;
-                if (s.CombatSide == 1) enemyexists = false;
+                if (s.CombatSide == Global.FRIEND) playerdefeated = false;
+                if (s.CombatSide == Global.ENEMY) enemydefeated = false;
                 // The loop stops once both sides have been seen, because neither flag can change
                 // after that.
-                if (!(playerexists || enemyexists)) break;
+                if (!(playerdefeated || enemydefeated)) break;
             }
-            if (playerexists || enemyexists)
+            if (playerdefeated || enemydefeated)
             {
-                if (playerexists) BasesLeftToCapture.Text = "Player defeated.";
-                if (enemyexists) BasesLeftToCapture.Text = "Computer defeated.";
+                if (playerdefeated) BasesLeftToCapture.Text = "Player defeated.";
+                if (enemydefeated) BasesLeftToCapture.Text = "Computer defeated.";
 
                 // After a defeat, the timer rises by 1000 per check, so the results menu opens
                 // within about 10 checks. The timer starts from wherever the victory countdown
@@ -256,9 +256,9 @@ namespace MIRELIX
                 VictoryTimer += 1000;
                 if(VictoryTimer > 10000)
                 {
-                    SkirmishMenuGameState startupstate = new SkirmishMenuGameState(Tanarec.Instance);
-                    startupstate.startupstate = "UI/Menus/ResultsMenu.txt";
-                    Tanarec.Instance.CurrentGameState.ChangeGameState(startupstate);
+                    SkirmishMenuGameState resultsstate = new SkirmishMenuGameState(Tanarec.Instance);
+                    resultsstate.startupstate = "UI/Menus/ResultsMenu.txt";
+                    Tanarec.Instance.CurrentGameState.ChangeGameState(resultsstate);
                 }
             }
         }
@@ -432,16 +432,16 @@ namespace MIRELIX
                     {
                         // Each AI entry and its site are added together at the same position. Both
                         // lists therefore keep the same count and order.
-                        StrategicBaseAI returnval = new StrategicBaseAI();
-                        returnval.Position = basepos;
-                        StrategicBaseList.Add(returnval);
+                        StrategicBaseAI strategicbase = new StrategicBaseAI();
+                        strategicbase.Position = basepos;
+                        StrategicBaseList.Add(strategicbase);
 
                         BaseSite nsite = new BaseSite();
                         nsite.Position = basepos;
                         nsite.Init();
                         BaseSiteList.Add(nsite);
 
-                        returnval.Init();
+                        strategicbase.Init();
                     }
                 }
             }
@@ -558,7 +558,7 @@ namespace MIRELIX
                  ((BattleGameState)Tanarec.Instance.CurrentGameState).RemoveSquadFromSelection(S);
                  if (S.SquadGenre == SquadGenres.SQUAD_Base)
                  {
-                     if (S.CombatSide == 0)
+                     if (S.CombatSide == Global.FRIEND)
                      {
                          ((BattleGameState)Tanarec.Instance.CurrentGameState).MessageListing.AddMessage("The enemy has destroyed one of our forts!");
                          // This message is checked before the decrement, so it fires only when the
@@ -639,7 +639,7 @@ namespace MIRELIX
                     // The count goes up by one for every base added, so it assumes a base is
                     // created only once per fort.
                     Victory_BasesBuilt[S.CombatSide]++;
-                    if (S.CombatSide == 0)
+                    if (S.CombatSide == Global.FRIEND)
                     {
                         string desc = Victory_BasesBuilt[0] + " forts.";
                         // The singular message has its own wording. Other counts, including larger
