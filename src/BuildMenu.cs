@@ -50,8 +50,7 @@ namespace MIRELIX
             PriceListing.Y = 0.2f;
             PriceListing.Scale = 0.8f;
 
-            UnitBlueprintListing lstg = UnitBlueprintListing.Instance;
-            foreach (UnitBlueprint bp in lstg.BlueprintListing)
+            foreach (UnitBlueprint bp in UnitBlueprintListing.Instance.BlueprintListing)
             {
                 // Blueprints with a CostPrice of zero or less are left out of both columns.
                 if (bp.CostPrice > 0)

@@ -330,7 +330,7 @@ namespace MIRELIX
             BuildReference.Hide();
             ControlsReference = Tanarec.Instance.CreateOverlay("UI/InGame/help", 0, 0, 0.4f, 0.2f, 10, SpriteBlendMode.AlphaBlend, true);
             ControlsReference.Hide();
-            DisplayText = Tanarec.Instance.CreateTextAreaOverlay("", new Color(0f, 0f, 0f), 17, 10);
+            DisplayText = Tanarec.Instance.CreateTextAreaOverlay("", Color.Black, 17, 10);
             DisplayText.Scale = 0.6f;
             // Starts hidden, leaving squad null so Update only handles the reference panels.
             Hide();
@@ -432,8 +432,7 @@ namespace MIRELIX
         {
             if (command != null && commandDictionary.ContainsKey(command) && command != "")
             {
-                CommandD value = commandDictionary[command];
-                value();
+                commandDictionary[command]();
                 return true;
             }
 

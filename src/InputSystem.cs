@@ -46,12 +46,12 @@ namespace MIRELIX
         }
 
         // For mouse state!
-        private ButtonState[] currentMouseButtonStates_ = new ButtonState[3];
+        private ButtonState[] currentMouseButtonStates_ = new ButtonState[(int)MouseButton.End];
         /// <summary>
         /// Index 0 is left, 1 right, 2 middle; the cast to MouseButton in UpdateInputs relies on
         /// the same order.
         /// </summary>
-        private ButtonState[] lastMouseButtonStates_ = new ButtonState[3];
+        private ButtonState[] lastMouseButtonStates_ = new ButtonState[(int)MouseButton.End];
 
         private void PopulateMouseButtonState(ButtonState[] buttonStates, ref MouseState mouseState)
         {
@@ -76,14 +76,11 @@ namespace MIRELIX
                 // If a listener is set
                 if (GamePadListener != null)
                 {
-                    GamePadButtons buttons = CurrentGamePadStates[i].Buttons;
-
                     // Look at pressed buttons
-                    Type type = typeof(Buttons);
                     // Each public static field of the Buttons enum is one button, so every known
                     // button gets tested. This reflection runs for every pad on every frame while
                     // a listener is set.
-                    FieldInfo[] fields = type.GetFields(BindingFlags.Static | BindingFlags.Public);
+                    FieldInfo[] fields = typeof(Buttons).GetFields(BindingFlags.Static | BindingFlags.Public);
                     foreach (FieldInfo field in fields)
                     {
 
@@ -155,7 +152,7 @@ namespace MIRELIX
                     MouseListener.MouseScrolled(mouseArgs);
                 
                 // Look at button press/release changes
-                for ( int i = 0; i < 3; ++i )
+                for ( int i = 0; i < (int)MouseButton.End; ++i )
                 {
                     // A false return from the listener ends the loop, so the other buttons'
                     // changes this frame are dropped.
@@ -184,8 +181,8 @@ namespace MIRELIX
             {
                 // Look at button presses
                 Keys[] currentKeys = CurrentKeyboardState.GetPressedKeys();
-                int cureentKeysCount = currentKeys.Length;
-                for (int i = 0; i < cureentKeysCount; ++i)
+                int currentKeysCount = currentKeys.Length;
+                for (int i = 0; i < currentKeysCount; ++i)
                 {
                     if (!LastKeyboardState.IsKeyDown(currentKeys[i]))
                     {

@@ -62,7 +62,7 @@ namespace MIRELIX
             try
             {
                 string line;
-                List<JalvazoButton> temp = new List<JalvazoButton>();
+                List<JalvazoButton> newButtons = new List<JalvazoButton>();
                 using System.IO.StreamReader file = new System.IO.StreamReader("Content/" + filename);
                 string skinname = file.ReadLine();
                 if (CurrentScreen != null)
@@ -80,23 +80,23 @@ namespace MIRELIX
                     if (elements.Length < 6)
                         continue;
 
-                    JalvazoButton temp_button = new JalvazoButton();
-                    temp_button.ButtonName = elements[0];
-                    temp_button.left = float.Parse(elements[1], ci);
-                    temp_button.top = float.Parse(elements[2], ci);
-                    temp_button.right = float.Parse(elements[3], ci);
-                    temp_button.bottom = float.Parse(elements[4], ci);
+                    JalvazoButton button = new JalvazoButton();
+                    button.ButtonName = elements[0];
+                    button.left = float.Parse(elements[1], ci);
+                    button.top = float.Parse(elements[2], ci);
+                    button.right = float.Parse(elements[3], ci);
+                    button.bottom = float.Parse(elements[4], ci);
 
                     // detect command call (start/end with <>...)
                     if (elements[5].Contains("<"))
                     {
                         elements[5] = elements[5].Replace("<", "");
                         elements[5] = elements[5].Replace(">", "");
-                        temp_button.Command = elements[5];
+                        button.Command = elements[5];
                     }
                     else
                     {
-                        temp_button.fileToCall = elements[5];
+                        button.fileToCall = elements[5];
                     }
 
                     for (int i = 6; i < elements.Length; i++)
@@ -105,23 +105,23 @@ namespace MIRELIX
                         // adding an overlay.
                         if (elements[i] != "noSkin")
                         {
-                            temp_button.skins.Add(elements[i]);
+                            button.skins.Add(elements[i]);
                         }
                     }
 
-                    temp.Add(temp_button);
+                    newButtons.Add(button);
                     // switchSkin may overwrite right/bottom from the skin's real size, so file
                     // values for those are only used when no skin is listed.
-                    temp_button.switchSkin();
+                    button.switchSkin();
                 }
 
                 // Old buttons are torn down only after the whole file parsed, so a parse failure
                 // leaves the previous buttons in place, although the background is already
                 // replaced.
-                foreach (JalvazoButton ab in ButtonList)
-                    ab.Terminate();
+                foreach (JalvazoButton button in ButtonList)
+                    button.Terminate();
                 ButtonList.Clear();
-                ButtonList = temp;
+                ButtonList = newButtons;
 
                 selectedButton = null;
 
@@ -210,11 +210,11 @@ namespace MIRELIX
         {
             Vector2 mousePos = Tanarec.Instance.MousePos;
             
-            foreach (JalvazoButton ab in ButtonList)
+            foreach (JalvazoButton button in ButtonList)
             {
-                if (Cleanbox.Within(mousePos.X, mousePos.Y, ab.left, ab.top, ab.right, ab.bottom))
+                if (Cleanbox.Within(mousePos.X, mousePos.Y, button.left, button.top, button.right, button.bottom))
                 {
-                    selectButton(ab);
+                    selectButton(button);
                 }
             }
         }
@@ -226,8 +226,8 @@ namespace MIRELIX
         {
             Command.clear();
 
-            foreach (JalvazoButton ab in ButtonList)
-                ab.Terminate();
+            foreach (JalvazoButton button in ButtonList)
+                button.Terminate();
             ButtonList.Clear();
             
             Tanarec.Instance.DestroyOverlay(selectionIndicator);
@@ -238,11 +238,11 @@ namespace MIRELIX
         public void MouseClick(float x, float y)
         {
             JalvazoButton pressedButton = null;
-            foreach (JalvazoButton ab in ButtonList)
+            foreach (JalvazoButton button in ButtonList)
             {
-                if (Cleanbox.Within(x, y, ab.left, ab.top, ab.right, ab.bottom))
+                if (Cleanbox.Within(x, y, button.left, button.top, button.right, button.bottom))
                 {
-                    pressedButton = ab;
+                    pressedButton = button;
                     SoundManager.Instance.Play("UIClicked");
                     break; // cannot click in two places at once, so break after we find the first one
                 }

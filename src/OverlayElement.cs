@@ -151,19 +151,19 @@ namespace MIRELIX
                 {
                     // X and Y are fractions of the screen measured from the top-left. With a
                     // screen 1280 wide, X 0.5 gives pixel 640.
-                    float ax = X * Global.ScreenWidth;
-                    float ay = Y * Global.ScreenHeight;
+                    float pixelX = X * Global.ScreenWidth;
+                    float pixelY = Y * Global.ScreenHeight;
                     // The texture is stretched to the stored pixel size, rounded to whole pixels.
-                    spriteBatch.Draw(Texture, new Rectangle((int)Math.Round(ax), (int)Math.Round(ay), (int)Math.Round(width_), (int)Math.Round(height_)), Colour);
+                    spriteBatch.Draw(Texture, new Rectangle((int)Math.Round(pixelX), (int)Math.Round(pixelY), (int)Math.Round(width_), (int)Math.Round(height_)), Colour);
 
                 }
                 else
                 {
-                    float wx = X * Global.ScreenWidth;
-                    float wy = Y * Global.ScreenHeight;
+                    float pixelX = X * Global.ScreenWidth;
+                    float pixelY = Y * Global.ScreenHeight;
                     // The texture is drawn at its own pixel size, and width_ and height_ are
                     // ignored.
-                    spriteBatch.Draw(Texture, new Vector2(wx, wy), Colour);
+                    spriteBatch.Draw(Texture, new Vector2(pixelX, pixelY), Colour);
                 }
             }
         }
@@ -190,8 +190,8 @@ namespace MIRELIX
             {
                 // These are fractions of the screen as used by Draw, so 0.5f puts the top-left
                 // corner at the middle.
-                X = (float)percentagex;
-                Y = (float)percentagey;
+                X = percentagex;
+                Y = percentagey;
             }
         }
 

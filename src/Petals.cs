@@ -36,7 +36,7 @@ namespace MIRELIX
             {
                 float randomStartPosX = (float)rndGen.NextDouble();
                 float randomStartPosY = (float)rndGen.NextDouble();
-                float rndMaxWindSpeed = (float)rndGen.NextDouble() * maxWindSpeed;
+                float windSpeed = (float)rndGen.NextDouble() * maxWindSpeed;
 
                 float speedDown = 0.0f;
                 // Redraws until the value reaches at least minFallSpeed, so fall speed lies
@@ -44,7 +44,7 @@ namespace MIRELIX
                 while (speedDown < minFallSpeed)
                     speedDown = maxFallSpeed * (float)rndGen.NextDouble();
 
-                speedXList.Add(rndMaxWindSpeed);
+                speedXList.Add(windSpeed);
                 speedYList.Add(speedDown);
 
                 petalList.Add( Tanarec.Instance.CreateOverlay("UI/Menus/Lotus petal", randomStartPosX, randomStartPosY, 0.1f, 0.1f, 8, SpriteBlendMode.AlphaBlend, false));

@@ -32,12 +32,12 @@ namespace MIRELIX
         public void LoadSettingsFile()
         {
             using StreamReader readfile = new StreamReader("Data/Settings.txt");
-            string temp;
-            while ((temp = readfile.ReadLine()) != null)
+            string line;
+            while ((line = readfile.ReadLine()) != null)
             {
                 // Text after a second '=' is dropped, so a value cannot contain '='. Lines with no
                 // '=' are skipped.
-                string[] pairs = temp.Split('=');
+                string[] pairs = line.Split('=');
                 if (pairs.Length < 2)
                     continue;
 
@@ -89,16 +89,16 @@ namespace MIRELIX
 
         public ArrayList LoadFromTextFile(string filename)
         {
-            ArrayList returnthis = new ArrayList();
+            ArrayList lines = new ArrayList();
             StreamReader readfile = new StreamReader(filename);
-            string temp;
-            while ((temp = readfile.ReadLine()) != null)
+            string line;
+            while ((line = readfile.ReadLine()) != null)
             {
-                returnthis.Add(temp);
+                lines.Add(line);
             }
 
             readfile.Close();
-            return returnthis;
+            return lines;
         }
 
     }

@@ -38,8 +38,7 @@ namespace MIRELIX
 		/// </summary>
 		public void Play(string name)
 		{
-			SoundEffect sound = Tanarec.Instance.Content.Load<SoundEffect>("Audio/" + name);
-			sound.Play();
+			Tanarec.Instance.Content.Load<SoundEffect>("Audio/" + name).Play();
 		}
 
 		/// <summary>

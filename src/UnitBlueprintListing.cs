@@ -42,7 +42,7 @@ namespace MIRELIX
 			// One placeholder per SquadTypes value, so (int)type can index the list directly.
 			// Slots not configured below keep Available false. A second call to Init appends nine
 			// more entries, but lookups still hit the first nine.
-			for( int i = 0; i < 9; i++)	//count is number of Types in SquadTypes
+			for( int i = 0; i < (int)SquadTypes.Count; i++)
 			{
 				BlueprintListing.Add( new UnitBlueprint() );
 			}
@@ -217,9 +217,9 @@ namespace MIRELIX
 			// Yields null for types past the list, and for slots not marked Available. Before Init
 			// the list is empty, so every call returns null.
 			if((int)type >= BlueprintListing.Count) return null;
-			UnitBlueprint _testbp = BlueprintListing[(int)type];
-			if(!_testbp.Available) return null;
-			return _testbp;
+			UnitBlueprint blueprint = BlueprintListing[(int)type];
+			if(!blueprint.Available) return null;
+			return blueprint;
 		}
 	}
 }
