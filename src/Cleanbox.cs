@@ -166,7 +166,7 @@ namespace MIRELIX
                     angle += (float)Math.PI;
                 }
             }
-            angle += ((3.14159265358979f));
+            angle += MathHelper.Pi;
 
             if (angle > MathHelper.TwoPi)
             {
@@ -262,9 +262,7 @@ namespace MIRELIX
             float pos_x = pos.X;
             float pos_y = pos.Y;
 
-            int QuadCounter = 0;
-            int Im = 0;
-            int cnt = p.Count;
+            int crossings = 0;
 
             // Starting from the last corner closes the polygon with the edge from the last corner
             // back to the first.
@@ -282,19 +280,17 @@ namespace MIRELIX
                     || ((j_y <= pos_y) && (pos_y < i_y)))
                     && (pos_x < (j_x - i_x) * (pos_y - i_y) / (j_y - i_y) + i_x))
                 {
-                    QuadCounter += 1;
+                    crossings += 1;
                 }
 
                 j_x = i_x;
                 j_y = i_y;
 
-                ++Im;
-
             }
 
             // An odd number of crossings means inside; a point lying exactly on an edge may fall
             // either way.
-            return (QuadCounter % 2 == 1);
+            return (crossings % 2 == 1);
         }
     }
 }

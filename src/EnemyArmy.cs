@@ -29,11 +29,11 @@ namespace MIRELIX
             for (int i = 0; i < 3; i++)
             {
                 Vector3 npos = Cleanbox.RandomOffset2D(10) + ArmyPos;
-                char C = World.Instance.Map.GetMapTile(npos);
+                char tile = World.Instance.Map.GetMapTile(npos);
 
-                if (C == 'D' || C == 'M')
+                if (tile == 'D' || tile == 'M')
                     continue;
-                Squad ns = World.Instance.CreateSquad(0, 0, npos, World.Instance.enemyplayer.CombatSide, 1);
+                Squad ns = World.Instance.CreateSquad((int)SquadTypes.SQUAD_LightPusher, (int)SquadGenres.SQUAD_Pusher, npos, World.Instance.enemyplayer.CombatSide, 1);
                 SquadList.Add(ns);
             }
             // Boredom lasts 150 to 300 ticks; ticks happen every eleventh update.
@@ -109,7 +109,7 @@ namespace MIRELIX
 
         public void CallForHelp()
         {
-            int i = 0;
+            int helpersCalled = 0;
             foreach (EnemyArmy ea in World.Instance.enemyplayer.EnemyArmyList)
             {
                 if (ea == this) { continue; }
@@ -120,7 +120,7 @@ namespace MIRELIX
                     if (Cleanbox.InRange(ea.ArmyPos, ea.BaseTarget.Position, 150))
                     {
                         if (ea.BaseTarget.OccupyingBase != null
-                            && World.Instance.CountUnits(ea.BaseTarget.Position, 50, 0) > 0)
+                            && World.Instance.CountUnits(ea.BaseTarget.Position, 50, Global.FRIEND) > 0)
                             continue;
                     }
                 }
@@ -129,9 +129,7 @@ namespace MIRELIX
                     continue;
 
 
-                float ddistance = 300;
-
-                if (Cleanbox.InRange(ea.ArmyPos, ArmyPos, ddistance))
+                if (Cleanbox.InRange(ea.ArmyPos, ArmyPos, 300))
                 {
                     ea.Boredom = (int)(Cleanbox.RandomNo() * 100 + 100);
                     ea.BaseTarget = null;
@@ -140,12 +138,12 @@ namespace MIRELIX
                     // the attacker from the far side. Army at (0,0,0) hit from (10,0,0) sends
                     // helpers to (20,0,0).
                     ea.GoToPosition(PlayerPosition - (ArmyPos - PlayerPosition));
-                    i++;
+                    helpersCalled++;
                 }
 
             }
             // If no army was within 300 units, this army moves toward the closest one instead.
-            if (i == 0)
+            if (helpersCalled == 0)
             {
                 EnemyArmy closestArmy = null;
                 float dist = 100000000;
@@ -188,8 +186,8 @@ namespace MIRELIX
             BaseSite closesite = null;
             float closest = 100000000;
 
-            BaseSite neutralsite = null;
-            float closestneutral = 100000000;
+            BaseSite targetedsite = null;
+            float closesttargeted = 100000000;
 
             foreach (BaseSite bs in World.Instance.BaseSiteList)
             {
@@ -198,25 +196,25 @@ namespace MIRELIX
                     if (bs.OccupyingBase.CombatSide == World.Instance.enemyplayer.CombatSide)
                         continue;
                 }
-                bool nAllied = false;
+                bool targetedByAlly = false;
 
                 foreach (EnemyArmy ea in World.Instance.enemyplayer.EnemyArmyList)
                 {
                     if (ea == this) { continue; }
                     if (ea.BaseTarget == bs)
                     {
-                        nAllied = true;
+                        targetedByAlly = true;
                         break;
                     }
                 }
 
                 float newdis = (bs.Position-ArmyPos).LengthSquared();
-                if (nAllied)
+                if (targetedByAlly)
                 {
-                    if (newdis < closestneutral)
+                    if (newdis < closesttargeted)
                     {
-                        closestneutral = newdis;
-                        neutralsite = bs;
+                        closesttargeted = newdis;
+                        targetedsite = bs;
                     }
                     continue;
                 }
@@ -230,7 +228,7 @@ namespace MIRELIX
             BaseTarget = closesite;
             if (closesite == null)
             {
-                BaseTarget = neutralsite;
+                BaseTarget = targetedsite;
             }
         }
 
@@ -242,8 +240,8 @@ namespace MIRELIX
                 VELDATIX.Cartography.Node[] path = World.Instance.enemyplayer.FindPath(ns.Position, dest);
                 if (path != null)
                 {
-                    List<VELDATIX.Cartography.Node> paths = World.Instance.enemyplayer.TrimNodeList(path);
-                    World.Instance.enemyplayer.FollowPath(ns, paths, dest);
+                    List<VELDATIX.Cartography.Node> trimmedPath = World.Instance.enemyplayer.TrimNodeList(path);
+                    World.Instance.enemyplayer.FollowPath(ns, trimmedPath, dest);
                 }
             }
         }

@@ -36,7 +36,7 @@ namespace MIRELIX
 
             // UnitHit compares hit targets against this side, so only hits on side 1 squads reach
             // the armies.
-            CombatSide = 1;
+            CombatSide = Global.ENEMY;
 
             InitPathfinding();
 
@@ -53,7 +53,7 @@ namespace MIRELIX
 			{
                 Vector3 pos = Cleanbox.RandomOffset2D(50.0f) + new Vector3(-230, 0, 150);
 
-                World.Instance.CreateSquad((int)SquadTypes.SQUAD_LightPusher, 0, pos, 0, 0 );
+                World.Instance.CreateSquad((int)SquadTypes.SQUAD_LightPusher, (int)SquadGenres.SQUAD_Pusher, pos, Global.FRIEND, 0 );
 			}
 		}
 
@@ -81,7 +81,7 @@ namespace MIRELIX
                             //check for enemies. If there are none, capture the base
                             if (World.Instance.CountUnits(site.Position, 35.0f, 1 - squad.CombatSide ) <= 0)
                             {
-                                site.OccupyingBase = (Base)World.Instance.CreateSquad((int)SquadTypes.SQUAD_Base, 4, site.Position, squad.CombatSide, squad.CombatSide);
+                                site.OccupyingBase = (Base)World.Instance.CreateSquad((int)SquadTypes.SQUAD_Base, (int)SquadGenres.SQUAD_Base, site.Position, squad.CombatSide, squad.CombatSide);
                             }
                         }
                     }
@@ -91,7 +91,7 @@ namespace MIRELIX
                     if (site.OccupyingBase != null)
                     {
                         //Gotta defend the base
-                        if (site.OccupyingBase.CombatSide == 1 && squad.CombatSide == 0)
+                        if (site.OccupyingBase.CombatSide == Global.ENEMY && squad.CombatSide == Global.FRIEND)
                         {
                             // A side 0 squad within 100 units of a side 1 base calls in every free
                             // army within 200 units of the site.
@@ -126,7 +126,7 @@ namespace MIRELIX
                 if (Tanarec.Instance.UpdateCount % 20001 == 0)
                 {
                     //Add some to missions...
-                    if (site.OccupyingBase.CombatSide == 0)
+                    if (site.OccupyingBase.CombatSide == Global.FRIEND)
                     {
                         int count = (int)(Cleanbox.RandomNo() * 2) + 2;
                         for (int i = 0; i < count; i++)
@@ -138,7 +138,7 @@ namespace MIRELIX
                             char tile = World.Instance.Map.GetMapTile(dest);
                             if ((tile == 'D') || (tile == 'M'))
                                 continue;
-                            Squad newsquad = World.Instance.CreateSquad((int)SquadTypes.SQUAD_LightPusher, 0, dest, 0, 0);
+                            World.Instance.CreateSquad((int)SquadTypes.SQUAD_LightPusher, (int)SquadGenres.SQUAD_Pusher, dest, Global.FRIEND, 0);
                         }
                     }
                     else
@@ -236,13 +236,13 @@ namespace MIRELIX
 
             N = new Node[(int)PathfindingMapSize.X, (int)PathfindingMapSize.Y];
 
-            float mopx = 0, mopy = 0;
-            int opx = 0, opy = 0;
-            for ( mopy = 0; mopy < mapman.ActualMapSize.Y; mopy += PathfindingTileSize )
+            float offsetX = 0, offsetY = 0;
+            int column = 0, row = 0;
+            for ( offsetY = 0; offsetY < mapman.ActualMapSize.Y; offsetY += PathfindingTileSize )
             {
-                for ( mopx = 0; mopx < mapman.ActualMapSize.X; mopx += PathfindingTileSize )
+                for ( offsetX = 0; offsetX < mapman.ActualMapSize.X; offsetX += PathfindingTileSize )
                 {
-                    Vector3 pos = new Vector3(mopx + mapman.ActualMapPosition.X, 0, mopy + mapman.ActualMapPosition.Y);
+                    Vector3 pos = new Vector3(offsetX + mapman.ActualMapPosition.X, 0, offsetY + mapman.ActualMapPosition.Y);
 
                     //We only add nodes that have all clear surroundings.
                     bool Make = true;
@@ -260,12 +260,12 @@ namespace MIRELIX
                     if (Make)
                     {
                         // The first index of N is the column and the second is the row.
-                        N[opx, opy] = G.AddNode(pos.X, pos.Y, pos.Z);
+                        N[column, row] = G.AddNode(pos.X, pos.Y, pos.Z);
                     }
-                    opx++;
+                    column++;
                 }
-                opx = 0;
-                opy++;
+                column = 0;
+                row++;
             }
 
             // The outer ring is skipped so that every neighbour index stays inside N. Here x walks
@@ -339,10 +339,10 @@ namespace MIRELIX
         {
             //Check if either start or end is off the node map, because otherwise
             //you get null references.
-            char tileindex = World.Instance.Map.GetMapTile(start);
-            if ((tileindex == 'D') || (tileindex == 'M')) return null;
-            tileindex = World.Instance.Map.GetMapTile(end);
-            if ((tileindex == 'D') || (tileindex == 'M')) return null;
+            char tile = World.Instance.Map.GetMapTile(start);
+            if ((tile == 'D') || (tile == 'M')) return null;
+            tile = World.Instance.Map.GetMapTile(end);
+            if ((tile == 'D') || (tile == 'M')) return null;
 
             Vector2 s = WorldToPathfinderTileCoordinates(start);
             Vector2 e = WorldToPathfinderTileCoordinates(end);

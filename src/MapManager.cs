@@ -134,7 +134,7 @@ namespace MIRELIX
 			float dirL = dirV.Length();
 			// Steps are 5 world units long. When start equals end, the loop never runs and the ray
 			// counts as clear.
-			Vector3 dirN = dirV * (5f/dirL);
+			Vector3 step = dirV * (5f/dirL);
 			
 			// curPos advances before each test, so the samples lie every 5 units from start, short
 			// of end.
@@ -142,7 +142,7 @@ namespace MIRELIX
 			
 			for(float i = 5; i<dirL; i+=5)
 			{
-				curPos += dirN;
+				curPos += step;
 				char terrain = GetMapTile(curPos);
 				// Only 'D' and 'M' tiles block the ray.
 				if(terrain == 'D' || terrain == 'M')

@@ -151,11 +151,11 @@ namespace MIRELIX
 			// Data read moment!
 			NetMessageType messagetype;
 			NetConnection sender;
-			bool gotMessage = false;
+			bool noMoreMessages = false;
 			bool msgResult;
 
 			// Parse all incoming messages.
-			while (!gotMessage)
+			while (!noMoreMessages)
 			{
 				if (isServer)
 				{
@@ -185,7 +185,7 @@ namespace MIRELIX
 				}
 				else
 				{
-					gotMessage = true;
+					noMoreMessages = true;
 				}
 			}
 			
@@ -194,17 +194,17 @@ namespace MIRELIX
 			{
 				// Joins and leaves are found by comparing counts once per update, so a join and a
 				// leave in the same update cancel out and neither is reported.
-				int lastConnectionCount = netserver.Connections.Count();
-				if (lastConnectionCount != this.lastConnectionCount)
+				int connectionCount = netserver.Connections.Count();
+				if (connectionCount != lastConnectionCount)
 				{
-					if (lastConnectionCount > this.lastConnectionCount)
+					if (connectionCount > lastConnectionCount)
 						
 						Tanarec.Instance.Network_GamerJoined();
 					
 					else
 						Tanarec.Instance.Network_GamerLeft();
 
-					this.lastConnectionCount = lastConnectionCount;
+					lastConnectionCount = connectionCount;
 				}
 			}
 		}

@@ -182,26 +182,26 @@ namespace MIRELIX
 
 		public void Send(System.IO.MemoryStream packet, bool reliable)
 		{
-			SendDataOptions sdo;
+			SendDataOptions sendOptions;
 
 			if (networkSession == null)
 				return;
 
 			// Unreliable sends still keep their order.
 			if (reliable)
-				sdo = SendDataOptions.ReliableInOrder;
+				sendOptions = SendDataOptions.ReliableInOrder;
 			else
-				sdo = SendDataOptions.InOrder;
+				sendOptions = SendDataOptions.InOrder;
 
 			// Only Length bytes are copied, because GetBuffer can return a larger buffer than was
 			// written.
-			PacketWriter pw = new PacketWriter((int)packet.Length);
-			pw.Write(packet.GetBuffer(), 0, (int)packet.Length);
+			PacketWriter writer = new PacketWriter((int)packet.Length);
+			writer.Write(packet.GetBuffer(), 0, (int)packet.Length);
 
 			foreach (LocalNetworkGamer gamer in networkSession.LocalGamers)
 			{
 				// Send the data to everyone in the session.
-				gamer.SendData(pw, sdo);
+				gamer.SendData(writer, sendOptions);
 			}
 		}
 

@@ -28,13 +28,13 @@ namespace MIRELIX
         {
             Squad newsquad;
             // Only combat side 0 builds, and it counts down by one per Update call.
-            if(ActualBase.CombatSide == 0)
+            if(ActualBase.CombatSide == Global.FRIEND)
             {
                 BuildCountdown--;
                 if (BuildCountdown < 0)
                 {
                     BuildCountdown = (int)Cleanbox.RandomNo() * 5000 + 10000;
-                    newsquad = World.Instance.CreateSquad(0, 0, Position + Cleanbox.RandomOffset2D(3f),
+                    newsquad = World.Instance.CreateSquad((int)SquadTypes.SQUAD_LightPusher, (int)SquadGenres.SQUAD_Pusher, Position + Cleanbox.RandomOffset2D(3f),
                         ActualBase.CombatSide, ActualBase.Allegiance);
                     // The spawned squad takes the base's side and allegiance, gets 500 life and
                     // heads for a random base.

@@ -105,10 +105,10 @@ namespace TUIO
             // acceleration is 1.0.
             TuioPoint lastPoint = path[path.Count - 1];
             base.update(ttime, xp, yp);
-            TuioTime lastTime = currentTime - lastPoint.getTuioTime();
+            TuioTime diffTime = currentTime - lastPoint.getTuioTime();
             // If ttime equals the last point's time, dt is 0 and the float divisions yield
             // infinity or NaN instead of throwing; a NaN acceleration leaves the state at STOPPED.
-            float dt = lastTime.getTotalMilliseconds() / 1000.0f;
+            float dt = diffTime.getTotalMilliseconds() / 1000.0f;
             float dx = xpos - lastPoint.getX();
             float dy = ypos - lastPoint.getY();
             float dist = (float)Math.Sqrt(dx * dx + dy * dy);
