@@ -89,7 +89,7 @@ namespace MIRELIX
         public void RemovePoint()
         {
             if (wayPoints.Count == 0) return;
-            Vector3 removed = wayPoints.Dequeue();
+            wayPoints.Dequeue();
         }
 
         //make besier spline with the waypoints as 4 control points
@@ -124,9 +124,9 @@ namespace MIRELIX
             {
                 // Samples t from 0 up to (divisions-1)/divisions; t = 1 is left to the next
                 // segment's start so joints are not duplicated.
-                float i = Convert.ToSingle(j) / Convert.ToSingle(divisions);
-                splinex[j] = ((cx[2] + i * (cx[1] + i * cx[0])) * i) + cx[3];
-                spliney[j] = ((cy[2] + i * (cy[1] + i * cy[0])) * i) + cy[3];
+                float t = Convert.ToSingle(j) / Convert.ToSingle(divisions);
+                splinex[j] = ((cx[2] + t * (cx[1] + t * cx[0])) * t) + cx[3];
+                spliney[j] = ((cy[2] + t * (cy[1] + t * cy[0])) * t) + cy[3];
             }
         }
 
@@ -180,8 +180,7 @@ namespace MIRELIX
 
                 for (int j = 0; j <= num_of_way_points - 1; j++)
                 {
-                    Vector3 temp_point = new Vector3((float)splinex[j], 0, (float)spliney[j]);
-                    BSPwayPoints.Enqueue(temp_point);
+                    BSPwayPoints.Enqueue(new Vector3((float)splinex[j], 0, (float)spliney[j]));
                 }
             }
             UpdateBSPPoints();

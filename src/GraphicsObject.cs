@@ -32,11 +32,11 @@ namespace MIRELIX
         }
         public Matrix World = Matrix.Identity;
         public bool Visible = true;
-        public int VisiblityToCameras = 2;
+        public int VisibilityToCameras = 2;
         /// <summary>
         /// Queue used by the parameterless constructor.
         /// </summary>
-        protected int renderQueue_ = 9;
+        protected int renderQueue_ = GraphicsSystem.DefaultRenderQueue;
 
         /// <summary>
         /// Each object that inherits from GraphicsObject sets itself up to recieve render events this way

@@ -110,15 +110,15 @@ namespace MIRELIX
 
 			// The basis comes from cross products with Vector3.Up. A direction parallel to Up
 			// gives a zero vector, and normalizing it gives NaN.
-			Vector3 left = Vector3.Cross(direction, Vector3.Up);
-			left.Normalize();
+			Vector3 right = Vector3.Cross(direction, Vector3.Up);
+			right.Normalize();
 
-			Vector3 upVector = Vector3.Cross(left, direction);
+			Vector3 upVector = Vector3.Cross(right, direction);
 			upVector.Normalize();
 
 			quad.World.Forward = direction;
 			quad.World.Up = upVector;
-			quad.World.Right = left;
+			quad.World.Right = right;
 			}
 		}
 

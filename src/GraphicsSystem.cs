@@ -80,8 +80,7 @@ namespace MIRELIX
 			Trace.Assert( renderTargetStates_.ContainsKey( name ) );
 			if( renderTargetStates_[name].DepthStencilBuffer != null )
 				renderTargetStates_[name].DepthStencilBuffer.Dispose();
-			DepthStencilBuffer depthStencilBuffer = new DepthStencilBuffer( graphics_, width, height, depthFormat, multiSampleType, multiSampleQuality );
-			renderTargetStates_[name].DepthStencilBuffer = depthStencilBuffer;
+			renderTargetStates_[name].DepthStencilBuffer = new DepthStencilBuffer( graphics_, width, height, depthFormat, multiSampleType, multiSampleQuality );
 		}
 		
 		public RenderTargetState CreateRenderTarget( string name, int width, int height, SurfaceFormat surfaceFormat, RenderTargetUsage usage )
@@ -120,7 +119,7 @@ namespace MIRELIX
 		{
 			spriteBatch_.Begin(SpriteBlendMode.AlphaBlend);
 
-			spriteBatch_.DrawString(debugFont_, text.ToString(), position, color, 0, new Vector2(0, 0),
+			spriteBatch_.DrawString(debugFont_, text.ToString(), position, color, 0, Vector2.Zero,
 				scale, SpriteEffects.None, 0.5f);
 
 			spriteBatch_.End();

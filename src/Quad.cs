@@ -36,8 +36,7 @@ namespace MIRELIX
         public static Quad Create(string quadName)
 		{
             BatchedQuads batchedQuads = BatchedQuads.GetBatchedQuads(quadName);
-            Quad quad = new Quad(batchedQuads, batchedQuads.PreferredWidth, batchedQuads.PreferredHeight, batchedQuads.PreferredRenderQueue);
-			return quad;
+            return new Quad(batchedQuads, batchedQuads.PreferredWidth, batchedQuads.PreferredHeight, batchedQuads.PreferredRenderQueue);
 		}
 		
 		public static Quad Create(string quadName, 
@@ -45,8 +44,7 @@ namespace MIRELIX
 								  float height, 
 								  int renderQueue)
 		{	
-            Quad quad = new Quad(BatchedQuads.GetBatchedQuads(quadName), width, height, renderQueue);
-			return quad;
+            return new Quad(BatchedQuads.GetBatchedQuads(quadName), width, height, renderQueue);
 		}
 
 		public override IRenderable GetRenderable()

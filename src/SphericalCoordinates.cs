@@ -39,16 +39,14 @@ namespace MIRELIX
             return s;
         }
 
-        public static Vector3 ToCartesian(SphericalCoordinates pos)
+        public static Vector3 ToCartesian(SphericalCoordinates coordinates)
         {
-            Vector3 v = new Vector3
+            return new Vector3
             {
-                X = (float)((pos.Radius * Math.Cos(pos.Azimuth)) * Math.Sin(pos.Altitude)),
-                Y = (float)((pos.Radius * Math.Cos(pos.Altitude))),
-                Z = (float)((pos.Radius * Math.Sin(pos.Azimuth)) * Math.Sin(pos.Altitude))
+                X = (float)((coordinates.Radius * Math.Cos(coordinates.Azimuth)) * Math.Sin(coordinates.Altitude)),
+                Y = (float)((coordinates.Radius * Math.Cos(coordinates.Altitude))),
+                Z = (float)((coordinates.Radius * Math.Sin(coordinates.Azimuth)) * Math.Sin(coordinates.Altitude))
             };
-
-            return v;
         }
     }
 }
