@@ -96,7 +96,7 @@ namespace MIRELIX.Tests
 		}
 
 		[Fact]
-		public void Job09_SalvosShieldsDeathsAndStatistics()
+		public void SalvosShieldsDeathsAndStatistics()
 		{
 			G.NewSkirmish();
 			NoCrates();
@@ -130,7 +130,7 @@ namespace MIRELIX.Tests
 		}
 
 		[Fact]
-		public void Job10_SquadOnEmptySiteBuildsFort()
+		public void SquadOnEmptySiteBuildsFort()
 		{
 			G.NewSkirmish();
 			Squad blue = Blue[0], red = Armies[0].SquadList[0];
@@ -152,7 +152,7 @@ namespace MIRELIX.Tests
 		}
 
 		[Fact]
-		public void Job13_SquadAtCrateTurnsItIntoWagon()
+		public void SquadAtCrateTurnsItIntoWagon()
 		{
 			G.NewSkirmish();
 			Squad blue = Blue[0];
@@ -166,7 +166,7 @@ namespace MIRELIX.Tests
 		}
 
 		[Fact]
-		public void Job14_ArmiesTakeFreeSitesAlongRoutesAroundWater()
+		public void ArmiesTakeFreeSitesAlongRoutesAroundWater()
 		{
 			G.NewSkirmish();
 			G.Send("wait 20");
@@ -192,7 +192,7 @@ namespace MIRELIX.Tests
 		}
 
 		[Fact]
-		public void Job14_ArmySentAcrossTheMapWalksAroundWaterAndMountains()
+		public void ArmySentAcrossTheMapWalksAroundWaterAndMountains()
 		{
 			G.NewSkirmish();
 			NoCrates();
@@ -222,7 +222,7 @@ namespace MIRELIX.Tests
 		}
 
 		[Fact]
-		public void Job14_ArmiesAnswerCallsForHelpAndDefendTheirForts()
+		public void ArmiesAnswerCallsForHelpAndDefendTheirForts()
 		{
 			G.NewSkirmish();
 			G.Send("wait 20");
@@ -269,7 +269,7 @@ namespace MIRELIX.Tests
 		}
 
 		[Fact]
-		public void Job14_ReinforcementsEvery20001Updates()
+		public void ReinforcementsEvery20001Updates()
 		{
 			G.NewSkirmish();
 			Squad blue = Blue[0];
@@ -289,7 +289,7 @@ namespace MIRELIX.Tests
 		}
 
 		[Fact]
-		public void Job14_FogOfWarHidesRedSquadsNoBlueSquadSees()
+		public void FogOfWarHidesRedSquadsNoBlueSquadSees()
 		{
 			G.NewSkirmish();
 			// No crate for a red squad to make a wagon of, which blue squads would see.
